@@ -1,0 +1,6 @@
+using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.EventSystems;
+
+[System.Serializable]
+public class UnityEventDialog : UnityEvent<bool>{}
