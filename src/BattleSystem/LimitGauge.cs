@@ -6,7 +6,6 @@ using UnityEngine;
 using UnityEngine.UI;
 //LitJson同梱後、Assets/LitJsonにインポートすること！
 using LitJson;
-using BuffData;
 
 namespace BattleSystem
 {

@@ -31,8 +31,8 @@ namespace BattleSystem {
         private GameObject effect;    //ダメージエフェクト
         private List<GameObject> plate = new List<GameObject> {null,null,null };  // クリ, 防御,レジ
 
-        public Material grayScale;
-        public Material mobSprite;
+        public UnityEngine.Material grayScale;
+        public UnityEngine.Material mobSprite;
         private List<GameObject> panels;
         bool hits;           // ヒット判定
 
@@ -275,7 +275,7 @@ namespace BattleSystem {
                 }
 
                 if (bl) {       //防御
-                    sounds.PlaySound("", "se/SE0039_armupgrade1");
+                    sounds.PlaySound("", "se/SE0039_armupgrade1", 0f);
                     plate[2] = Instantiate(mobCon.billboards[4]);
                     plate[2].transform.position = new Vector3(vec.x + 5000f, vec.y + mobParam - 0.75f * c, vec.z);
                     plate[2].GetComponent<PanelBillboard>().SetBlock();
@@ -433,7 +433,7 @@ namespace BattleSystem {
             //音                
             mm.subjugationAdd(mm.pp[mm.bc.cmdInputNow.attackNo].id, G, M);
 
-            sounds.PlaySound("", "se/SE0003_explosion_minimum");
+            sounds.PlaySound("", "se/SE0003_explosion_minimum", 0f);
 
             //描画順序入れ替え
             mobCon.moveGroup[G] = true;
@@ -521,7 +521,7 @@ namespace BattleSystem {
                 "oncompleteparams", particle, "oncompletetarget", this.gameObject
                 ));
 
-            if (!mobCon.spawnSound) sounds.PlaySound("", "se/SE0002_whitenoisedown2");
+            if (!mobCon.spawnSound) sounds.PlaySound("", "se/SE0002_whitenoisedown2", 0f);
 
             //組のunitController配列についての死亡診断
             transform.parent.gameObject.GetComponent<GroupSelecter>().deathCheck[M] = false;

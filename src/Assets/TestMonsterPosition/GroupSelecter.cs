@@ -2,8 +2,6 @@ using UnityEngine;
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using BattleSystem.DataStore;
-using TwitterWrapper;
 using CoreSystem;
 using System.Linq;
 using UnityEngine.UI;
@@ -13,8 +11,8 @@ namespace BattleSystem
 {
     public class GroupSelecter : MonoBehaviour
     {
-        public Material pMat;
-        public Material dMat;
+        public UnityEngine.Material pMat;
+        public UnityEngine.Material dMat;
         public mainmenu mm;
 
         public int groupNo;//組番号

@@ -285,7 +285,7 @@ public class SaveLoadControl : ComponentsControlBase ,IPointerClickHandler{
 	}
 	public void DeletSaveCallback(bool n){
 		if(n){
-			m_dialogControl.QueueDialog("消去しています", DeletSaveCallbackExec, 0);
+			m_dialogControl.QueueDialog("消去しています", DeletSaveCallbackExec, 0f);
 		}else{
 			m_targetNumber = -1;
 		}
@@ -323,7 +323,7 @@ public class SaveLoadControl : ComponentsControlBase ,IPointerClickHandler{
 	//ロード
 	public void userLoadCallback(bool n){
 		if(n){
-			m_dialogControl.QueueDialog("ロードしています", userLoadExecCallback, 0);
+			m_dialogControl.QueueDialog("ロードしています", userLoadExecCallback, 0f);
 		}
 	}
 	public void userLoadExecCallback(bool b){
@@ -333,7 +333,7 @@ public class SaveLoadControl : ComponentsControlBase ,IPointerClickHandler{
 	//モード保存
 	public void userSaveCallback(bool n){
 		if(n){
-			m_dialogControl.QueueDialog("セーブしています", userSaveExecCallback, 0);
+			m_dialogControl.QueueDialog("セーブしています", userSaveExecCallback, 0f);
 		}else{
 			m_targetNumber = -1;
 		}
@@ -363,7 +363,7 @@ public class SaveLoadControl : ComponentsControlBase ,IPointerClickHandler{
 	}
 	public void OnQuickSaveShowCallback(bool b){
 		if(b){
-			m_dialogControl.QueueDialog("セーブしています",OnQuickSaveShowCallbackExec, 0);
+			m_dialogControl.QueueDialog("セーブしています",OnQuickSaveShowCallbackExec, 0f);
 		}
 	}
 	public void OnQuickSaveShowCallbackExec(bool b){

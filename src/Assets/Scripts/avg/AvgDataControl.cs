@@ -579,8 +579,8 @@ namespace AvgSystem
 					}
 				}
 				BackStage.SetBGSprite(stage.bgimage,options.skipMode);
-				CharsStage.SetSubSprite(stage.subimage,options.skipMode);
-				CharsStage.SetSprite(stage.mainimage,options.skipMode);
+				CharsStage.SetSubSprite(stage.subimage,options.skipMode,false);
+				CharsStage.SetSprite(stage.mainimage,options.skipMode,false);
 				
 				MainCamera.moveControl.updateCam2Transform(stage.camrrapos);
 				if (options.skipMode){

@@ -399,35 +399,35 @@ namespace BattleSystem
             sp = binaryLoad.loadPng2Sprite("btlCutin/uiBR_rank" + mm.resultData.getRank(0, mm.resultData.CalcRound(target)), 0.5f, 0f, binaryLoad.LoadType.Auto);
             transform.FindChild("ResultText/Round-Image").gameObject.GetComponent<Image>().sprite = sp;
             transform.FindChild("ResultText/Round-Image").gameObject.GetComponent<Image>().enabled = true;
-            sounds.PlaySound("", "se/SE0647_woodHammer");
+            sounds.PlaySound("", "se/SE0647_woodHammer", 0f);
         }
         private void viewDestroy()
         {
             sp = binaryLoad.loadPng2Sprite("btlCutin/uiBR_rank" + mm.resultData.getRank(1, mm.resultData.CalMob(startMob)), 0.5f, 0f, binaryLoad.LoadType.Auto);
             transform.FindChild("ResultText/Destroy-Image").gameObject.GetComponent<Image>().sprite = sp;
             transform.FindChild("ResultText/Destroy-Image").gameObject.GetComponent<Image>().enabled = true;
-            sounds.PlaySound("", "se/SE0647_woodHammer");
+            sounds.PlaySound("", "se/SE0647_woodHammer", 0f);
         }
         private void viewMax()
         {
             sp = binaryLoad.loadPng2Sprite("btlCutin/uiBR_rank" + mm.resultData.getRank(0, mm.resultData.CalMaxDM(avgHP, maxHP)), 0.5f, 0f, binaryLoad.LoadType.Auto);
             transform.FindChild("ResultText/MaxDamage-Image").gameObject.GetComponent<Image>().sprite = sp;
             transform.FindChild("ResultText/MaxDamage-Image").gameObject.GetComponent<Image>().enabled = true;
-            sounds.PlaySound("", "se/SE0647_woodHammer");
+            sounds.PlaySound("", "se/SE0647_woodHammer", 0f);
         }
         private void viewTotal()
         {
             sp = binaryLoad.loadPng2Sprite("btlCutin/uiBR_rank" + mm.resultData.getRank(0, mm.resultData.CalTolDM(avgHP)), 0.5f, 0f, binaryLoad.LoadType.Auto);
             transform.FindChild("ResultText/TotalDamage-Image").gameObject.GetComponent<Image>().sprite = sp;
             transform.FindChild("ResultText/TotalDamage-Image").gameObject.GetComponent<Image>().enabled = true;
-            sounds.PlaySound("", "se/SE0647_woodHammer");
+            sounds.PlaySound("", "se/SE0647_woodHammer", 0f);
         }
         private void viewEval()
         {
             sp = binaryLoad.loadPng2Sprite("btlCutin/uiBR_rank" + evalChr, 0.5f, 0f, binaryLoad.LoadType.Auto);
             transform.FindChild("ResultText/Evaluation-Image").gameObject.GetComponent<Image>().sprite = sp;
             transform.FindChild("ResultText/Evaluation-Image").gameObject.GetComponent<Image>().enabled = true;
-            sounds.PlaySound("", "se/SE0647_woodHammer");
+            sounds.PlaySound("", "se/SE0647_woodHammer", 0f);
             if (evaluation > 23)
             {
                 getItemImage.enabled = true;
@@ -694,7 +694,7 @@ namespace BattleSystem
             transform.FindChild(barPath).gameObject.GetComponent<Slider>().value = r;
             if (transform.FindChild(barPath).gameObject.GetComponent<Slider>().value >= 100.0f)
             {
-                sounds.PlaySound("", se);
+                sounds.PlaySound("", se, 0f);
                 transform.FindChild(upPath).gameObject.GetComponent<Image>().enabled = true;
                 if (sw)
                 {

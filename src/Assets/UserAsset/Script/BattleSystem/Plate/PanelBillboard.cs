@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using SkillCore;
 using UnityEngine.UI;
 
 namespace BattleSystem

@@ -1,0 +1,5 @@
+// オプション設定値の基底
+public interface IOptionDataSetBase
+{
+	void ResetValue();
+}
