@@ -257,7 +257,6 @@ namespace AvgSystem
 			if (enableSelectors[n] != null){
 				avgUiBase.CanvasSelect.selectShow(false);
 				controlData.jumplabel = enableSelectors[n].jumplabel;
-				controlData.indexNum ++;
 				if (stage.preEvent != null){
 					executeEvent(stage.preEvent,coreEventClassBase.EventType.Select,n);
 				}

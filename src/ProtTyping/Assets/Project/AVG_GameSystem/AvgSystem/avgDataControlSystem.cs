@@ -141,7 +141,7 @@ namespace AvgSystem
                 return false;
             }
             //既に登録済みか？
-            int indx = scenarioLog.FindIndex(delegate (string a) { return (a.Equals(fn)); });
+            int indx = scenarioLog.FindIndex(delegate (string a) { return (System.Array.IndexOf(fn.Split(';'), a) != -1); });
             return (indx != -1);
         }
 
