@@ -14,7 +14,17 @@ static class World
 		string dir = Path.Combine(Path.GetTempPath(), "gametest-" + Guid.NewGuid().ToString("N"), "Assets");
 		CopyDir(Path.Combine(AppContext.BaseDirectory, "Assets"), dir);
 		Host.Reset(dir);
+		typeof(gameDatas).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
 		return dir;
+	}
+
+	// the flow scenes as the player gives them, and the boot scene's RootManager (mode 0)
+	public static void Boot()
+	{
+		Host.AddScene("RootManagerStart", () => new GameObject("RootManager").AddComponent<RootManagers.RootManager>().mode = 1);
+		Host.AddScene("RootManagerEnd", () => new GameObject("RootManager").AddComponent<RootManagers.RootManager>().mode = 2);
+		new GameObject("RootManager").AddComponent<RootManagers.RootManager>().mode = 0;
+		Host.Run(100);
 	}
 
 	static void CopyDir(string from, string to)

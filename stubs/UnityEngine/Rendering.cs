@@ -153,6 +153,8 @@ namespace UnityEngine
 
 	public sealed class Light : Behaviour
 	{
+		public Color color { get; set; } = Color.white;
+		public float intensity { get; set; } = 1f;
 	}
 
 	public sealed class GUITexture : Behaviour

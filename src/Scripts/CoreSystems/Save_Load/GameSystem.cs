@@ -87,7 +87,7 @@ public class NTRandomSelect
 		for (i = 0; i < this.dat.Count; i++)
 		{
 			num += this.dat[i].val;
-			if (num >= v)
+			if (num > v)
 			{
 				break;
 			}

@@ -26,7 +26,7 @@ namespace AvgSystem
 		{
 			nametext = CheckComponents(nametext, "NameText");
 			logtext = CheckComponents(logtext, "Text");
-			VoiceButton = CheckComponents(VoiceButton, "Button");
+			VoiceButton = CheckGameObjects(VoiceButton, "Button");
 			panelImage = GetComponent<Image>();
 		}
 

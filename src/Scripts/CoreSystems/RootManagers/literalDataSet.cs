@@ -1,0 +1,12 @@
+public class literalDataSet
+{
+	// 難易度
+	public enum DifficultyType
+	{
+		INIT = 1,
+		EASY,
+		NORMAL,
+		HARD,
+		MASTER,
+	}
+}

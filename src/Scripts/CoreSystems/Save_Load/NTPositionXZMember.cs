@@ -1,0 +1,9 @@
+using System;
+
+[Serializable]
+public class NTPositionXZMember
+{
+	public int x;
+
+	public int z;
+}
