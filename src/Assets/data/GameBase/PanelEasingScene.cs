@@ -62,12 +62,12 @@ public class PanelEasingScene : PanelEasingBase {
 		float pg = 0.0f;
 		switch(md) {
 		case EasingMExecMode.Show:
-			px = Mathf.Lerp(m_target2.size.x,0.0f,rate);
-			py = Mathf.Lerp(m_target2.size.y,0.0f,rate);
+			px = Mathf.Lerp(10.0f,0.0f,rate);
+			py = Mathf.Lerp(10.0f,0.0f,rate);
 			break;
 		case EasingMExecMode.Hide:
-			px = Mathf.Lerp(0.0f,m_target2.size.x,rate);
-			py = Mathf.Lerp(0.0f,m_target2.size.y,rate);
+			px = Mathf.Lerp(0.0f,10.0f,rate);
+			py = Mathf.Lerp(0.0f,10.0f,rate);
 			break;
 		}
 		switch(md) {
