@@ -778,6 +778,7 @@ namespace AvgSystem
 				systemData.sceneSkipSave(stage.fileTag,options);
 				controlData.filename = controlData.jumpfile;
 				controlData.jumpfile = string.Empty;
+				controlData.indexNum = 0;
 				StartCoroutine(cutsStart());
 			}else{
 				//indexがなかったら待機状態
