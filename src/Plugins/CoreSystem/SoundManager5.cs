@@ -271,7 +271,7 @@ namespace CoreSystem
 		/// </summary>
 		public void StopBgmFade() {
 			if (bgm.Source.isPlaying) {
-				StartCoroutine (_StopFade (0));
+				StartCoroutine (_StopPlayBgm (string.Empty));
 			}
 		}
 
