@@ -221,14 +221,17 @@ public class OptionBattleControl : ComponentsControlBase
 	public void onBattleWait(bool b)
 	{
 		//ON OFF
+		battleOption.clickWait = b;
 	}
 	public void onBattleTime(float b)
 	{
 		//速い遅い
+		battleOption.batttleSpeed = b;
 	}
 	public void onCutin(int b)
 	{
 		// cutin
+		battleOption.cutIn = b;
 	}
 
 	public void SetOptionViewValue()
