@@ -205,14 +205,14 @@ public class CharaDataSet
 
 	public double HP	{ get { return( this.status.hp.now ); } }
 	public double MP	{ get { return( this.status.mp.now ); } }
-	public double HPmax	{ get { this.SetPassiveHpMax ( gamedatas.userData.SkillData.FindAll ( delegate(SkillDataSet a){ return a.id == this.id; } ) ); this.SetStatusHpMax (); this.FinalStatus(); return ( this.status.hp.max ); } }
-	public double MPmax	{ get { this.SetPassiveMpMax ( gamedatas.userData.SkillData.FindAll ( delegate(SkillDataSet a){ return a.id == this.id; } ) ); this.SetStatusMpMax (); this.FinalStatus(); return ( this.status.mp.max ); } }
-	public double POW	{ get { this.SetPassivePow   ( gamedatas.userData.SkillData.FindAll ( delegate(SkillDataSet a){ return a.id == this.id; } ) ); this.SetStatusPow (); this.FinalStatus(); return ( this.status.pow ); } }
-	public double DEF	{ get { this.SetPassiveDef   ( gamedatas.userData.SkillData.FindAll ( delegate(SkillDataSet a){ return a.id == this.id; } ) ); this.SetStatusDef (); this.FinalStatus(); return ( this.status.def ); } }
-	public double AGI	{ get { this.SetPassiveAgi   ( gamedatas.userData.SkillData.FindAll ( delegate(SkillDataSet a){ return a.id == this.id; } ) ); this.SetStatusAgi (); this.FinalStatus(); return ( this.status.agi ); } }
-	public double TEC	{ get { this.SetPassiveTec   ( gamedatas.userData.SkillData.FindAll ( delegate(SkillDataSet a){ return a.id == this.id; } ) ); this.SetStatusTec (); this.FinalStatus(); return ( this.status.tec ); } }
-	public double MND	{ get { this.SetPassiveMnd   ( gamedatas.userData.SkillData.FindAll ( delegate(SkillDataSet a){ return a.id == this.id; } ) ); this.SetStatusMnd (); this.FinalStatus(); return ( this.status.mnd ); } }
-	public double SHE	{ get { this.SetPassiveShe   ( gamedatas.userData.SkillData.FindAll ( delegate(SkillDataSet a){ return a.id == this.id; } ) ); this.SetStatusShe (); this.FinalStatus(); return ( this.status.she ); } }
+	public double HPmax	{ get { this.SetPassiveHpMax ( gamedatas.userData.SkillData.FindAll ( delegate(SkillDataSet a){ return a.id == this.id; } ) ); this.SetAllStatus (); return ( this.status.hp.max ); } }
+	public double MPmax	{ get { this.SetPassiveMpMax ( gamedatas.userData.SkillData.FindAll ( delegate(SkillDataSet a){ return a.id == this.id; } ) ); this.SetAllStatus (); return ( this.status.mp.max ); } }
+	public double POW	{ get { this.SetPassivePow   ( gamedatas.userData.SkillData.FindAll ( delegate(SkillDataSet a){ return a.id == this.id; } ) ); this.SetAllStatus (); return ( this.status.pow ); } }
+	public double DEF	{ get { this.SetPassiveDef   ( gamedatas.userData.SkillData.FindAll ( delegate(SkillDataSet a){ return a.id == this.id; } ) ); this.SetAllStatus (); return ( this.status.def ); } }
+	public double AGI	{ get { this.SetPassiveAgi   ( gamedatas.userData.SkillData.FindAll ( delegate(SkillDataSet a){ return a.id == this.id; } ) ); this.SetAllStatus (); return ( this.status.agi ); } }
+	public double TEC	{ get { this.SetPassiveTec   ( gamedatas.userData.SkillData.FindAll ( delegate(SkillDataSet a){ return a.id == this.id; } ) ); this.SetAllStatus (); return ( this.status.tec ); } }
+	public double MND	{ get { this.SetPassiveMnd   ( gamedatas.userData.SkillData.FindAll ( delegate(SkillDataSet a){ return a.id == this.id; } ) ); this.SetAllStatus (); return ( this.status.mnd ); } }
+	public double SHE	{ get { this.SetPassiveShe   ( gamedatas.userData.SkillData.FindAll ( delegate(SkillDataSet a){ return a.id == this.id; } ) ); this.SetAllStatus (); return ( this.status.she ); } }
 	public double SP	{ 
 		get { 
 			this.SetPassiveSpMax ( gamedatas.userData.SkillData.FindAll ( delegate(SkillDataSet a){ return a.id == this.id; } ) );

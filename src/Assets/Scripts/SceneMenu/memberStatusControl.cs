@@ -803,7 +803,7 @@ public class memberStatusControl : memberStatusViewControl, IDrawUpdateHandler, 
 		if(StatusPanel != null) {
 		    StatusPanel.Hide();
 		}
-		PanelEasing hc = gameObject.GetComponent<PanelEasing>();
+		PanelEasingBase hc = gameObject.GetComponent<PanelEasingBase>();
 		hc.Hide();
 	}
 
