@@ -14,12 +14,14 @@ static class MenuScene
 	}
 
 	// a draggable cell: Image, CanvasGroup and a drag expander dragging itself
-	static GameObject Cell<T>(string name) where T : coreDrugExpander
+	public static GameObject Cell<T>(string name) where T : coreDrugExpander
 	{
 		var go = new GameObject(name);
 		go.AddComponent<Image>();
 		go.AddComponent<CanvasGroup>();
-		World.Set(go.AddComponent<T>(), "m_dragTarget", go);
+		var d = go.AddComponent<T>();
+		World.Set(d, "m_dragTarget", go);
+		d.enableDrag = true;
 		return go;
 	}
 

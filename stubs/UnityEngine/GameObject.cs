@@ -123,7 +123,7 @@ namespace UnityEngine
 				if (child.m_go.m_activeSelf && !child.m_go.m_destroyed) Collect(child.m_go, list);
 		}
 
-		// by name anywhere in the scene, or by a path from a root ("a/b/c"); active objects only
+		// by name anywhere in the scene, or by a path ("a/b/c": "a" anywhere, "/a/b/c": "a" a root); active objects only
 		public static GameObject Find(string name)
 		{
 			if (name == null) return null;
@@ -132,30 +132,34 @@ namespace UnityEngine
 				string path = name.TrimStart('/');
 				int cut = path.IndexOf('/');
 				string first = cut < 0 ? path : path.Substring(0, cut);
+				string rest = cut < 0 ? "" : path.Substring(cut + 1);
 				foreach (GameObject root in Engine.Roots())
 				{
-					if (root.name != first || !root.m_activeSelf) continue;
-					if (cut < 0) return root;
-					Transform t = root.m_transform.FindPath(path.Substring(cut + 1), true);
-					if (t != null) return t.m_go;
+					GameObject g = name[0] == '/' ? (root.name == first && root.m_activeSelf ? root.m_transform.FindPath(rest, true)?.m_go : null)
+						: FindActive(root, first, rest);
+					if (g != null) return g;
 				}
 				return null;
 			}
 			foreach (GameObject root in Engine.Roots())
 			{
-				GameObject g = FindActive(root, name);
+				GameObject g = FindActive(root, name, "");
 				if (g != null) return g;
 			}
 			return null;
 		}
 
-		static GameObject FindActive(GameObject go, string name)
+		static GameObject FindActive(GameObject go, string name, string rest)
 		{
 			if (!go.m_activeSelf) return null;
-			if (go.name == name) return go;
+			if (go.name == name)
+			{
+				Transform t = go.m_transform.FindPath(rest, true);
+				if (t != null) return t.m_go;
+			}
 			foreach (Transform child in go.m_transform.m_children)
 			{
-				GameObject g = FindActive(child.m_go, name);
+				GameObject g = FindActive(child.m_go, name, rest);
 				if (g != null) return g;
 			}
 			return null;

@@ -351,7 +351,7 @@ public class ItemPanelHandler : ComponentsControlBase, IDrawUpdateHandler {
 			if(coreDrugExpander.GetDropGameObject(stockDrop,ev)!=null && enableItemToBox){
 				var dk=ev.selectTarget.GetComponent<itemCView>();
 				print("move stock= "+dk);
-				dk.itemData.count[2]=dk.itemData.count[1];
+				dk.itemData.count[2]+=dk.itemData.count[1];
 				dk.itemData.count[1]=0;
 				sceneMemuManager.CallDrawUpdate ();
 			}

@@ -217,7 +217,7 @@ public class ItembakPanelHandler : ComponentsControlBase, IDrawUpdateHandler {
 		}else
 		if(coreDrugExpander.GetDropGameObject(stockDrop,ev)!=null){
 			var it=ev.selectTarget.GetComponent<itemCView>();
-			it.itemData.count [1] = it.itemData.count [2];
+			it.itemData.count [1] += it.itemData.count [2];
 			it.itemData.count [2] = 0;
 			sceneMemuManager.CallDrawUpdate ();
 		}

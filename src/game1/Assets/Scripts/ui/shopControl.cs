@@ -55,7 +55,7 @@ public class shopControl : MonoBehaviour {
 		};
 		for ( int i = 0; i < 8; i++ ){
 			cartItems[i] = GameObject.Instantiate (cartItem);
-			cartItems[i].transform.SetParent (base.gameObject.transform.FindChild ("shop_Panel/shop_ItemPanel"));
+			cartItems[i].transform.SetParent (base.gameObject.transform.FindChild ("shop_Panel/shop_cartPanel"));
 			cartItems[i].transform.localScale = Vector3.one;
 			RectTransform rt = cartItems[i].GetComponent<RectTransform> ();
 			rt.anchoredPosition = new Vector2 (60*i,-135);
