@@ -104,7 +104,7 @@ public class SkillEditControl :ComponentsControlBase,IDrawUpdateHandler,IPointer
 		if( pobj != null ){
 			CharaDataSet cdt = pobj.GetComponent<midStatusControl> ().selectChar;
 			if( cdt != null ){
-				n = cdt.id;
+				n = selectId = cdt.id;
 			}
 		}
 		
@@ -150,6 +150,7 @@ public class SkillEditControl :ComponentsControlBase,IDrawUpdateHandler,IPointer
 
 	public void ClearSkillLevel(){
 		selectSkillTemp = CloneObj.CloneObject(selectSkill);
+		subSp = 0;
 
 		addLevel = selectSkill.level;
 		maxLevel = (int)selectSkill.maxLevel;
@@ -182,9 +183,11 @@ public class SkillEditControl :ComponentsControlBase,IDrawUpdateHandler,IPointer
 				subSp = subSp + selectSkillTemp.CheckLevelUpUsePoint ();
 
 				addLevel = addLevel + 1;
+				selectSkillTemp.level = addLevel;
 			}
-			else if (addLevel > 0) {
+			else if (n < 0 && addLevel > 0) {
 				addLevel = addLevel - 1;
+				selectSkillTemp.level = addLevel;
 				subSp = subSp - selectSkillTemp.CheckLevelUpUsePoint ();
 			}
 		}
