@@ -80,8 +80,8 @@ public class FlowTests
 		World.Reset();
 		var gd = gameDatas.Instance;
 		Assert.Equal(4, gd.getExtData<ItemDataSet>().Count);
-		Assert.Equal(3, gd.getExtData<SkillDataSet>().Count);
-		Assert.Equal(2, gd.getExtData<MonsterDataSet>().Count);
+		Assert.Equal(8, gd.getExtData<SkillDataSet>().Count);
+		Assert.Equal(3, gd.getExtData<MonsterDataSet>().Count);
 		Assert.Equal(3, gd.getExtData<CharaDataSet>().Count);
 		Assert.Equal("RED", gd.getExtData<MStoneDataSet>()[0].abbreviation);
 		Assert.Equal(4, gd.loadJsonDataSets<ItemDataSet>().Count);
@@ -90,7 +90,7 @@ public class FlowTests
 		Assert.Equal(new[] { "アレン", "リナ", "ガイ" }, ud.CharaData.ConvertAll(c => c.name).ToArray());
 		Assert.Equal(132, ud.CharaData[0].status.hp.now);
 		Assert.Equal(new[] { 0, 1, 2, -1, -1, -1 }, ud.PlayerPartyData.member.GetRange(0, 6).ToArray());
-		Assert.Equal(3, ud.SkillData.Count);
+		Assert.Equal(8, ud.SkillData.Count);
 		Assert.Equal(new[] { "IT000", "IT001" }, ud.userItem.ConvertAll(i => i.id).ToArray());
 		Assert.Equal(3, ud.userItem[0].count[1]);
 		Assert.Equal(string.Empty, ud.userItem[0].unique);

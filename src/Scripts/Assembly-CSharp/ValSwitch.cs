@@ -1,13 +1,13 @@
 namespace BattleSystem{
-	//	DamageGroup.hitSwitch のビット
+	//	DamageGroup.hitSwitch のビット（PlayerController の hit & 1/2/4/8/32/64 に合わせる）
 	public enum ValSwitch : int
 	{
 		dmgHP		= 1,
 		dmgMP		= 2,
-		Critical	= 4,
-		Miss		= 8,
-		Resist		= 16,
-		Block		= 32,
-		Buff		= 64,
+		Buff		= 4,
+		Critical	= 8,
+		Miss		= 16,
+		Resist		= 32,
+		Block		= 64,
 	}
 }

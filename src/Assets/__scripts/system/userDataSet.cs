@@ -29,6 +29,7 @@ public class userDataSet {
 		gd.loadDataSet<MonsterDataSet>();
 		gd.loadDataSet<CharaDataSet>();
 		gd.loadDataSet<MStoneDataSet>();
+		gd.loadDataSet<MonsterPartyDataSet>();
 	}
 
 	// 新しいゲームのデータ
@@ -56,6 +57,10 @@ public class userDataSet {
 			PlayerPartyData.member[ii] = ii;
 		}
 		foreach (var cd in CharaData) {
+			// キャラのスキルを戦闘パレットへ
+			foreach (var sd in SkillData.FindAll(a => a.characters == cd.id)) {
+				cd.palette[0].PaletteSet(cd.palette[0].skills.FindIndex(a => a.id == -1), sd);
+			}
 			cd.SetAllStatus();
 			cd.status.hp.Max();
 			cd.status.mp.Max();

@@ -1,6 +1,6 @@
-//	CommandInput.pattern：モンスターの行動
+//	CommandInput.pattern：モンスターの行動（DE004/005 は自陣を狙うので ACTION は味方へ）
 public enum cmt : int
 {
-	ACTION	= 1,	//	プレイヤーへ
-	GUARD	= 11,	//	味方へ
+	ACTION	= 11,	//	味方へ
+	GUARD	= 1,	//	プレイヤーへ
 }
