@@ -59,24 +59,22 @@ public class MobController : MonoBehaviour
 		for( int i = 0; i < 3 && GameObject.Find( "G" + i ) != null; i++ ){
 			m_groups.Add( GameObject.Find( "G" + i ).GetComponent<GroupSelecter>() );
 		}
+		//	敵を並べる
+		monsterParty = bc.monsterParty;
+		float lv = 0;
+		int cnt = 0;
+		foreach( Members mb in monsterParty.member ){
+			foreach( MonsterDataSet md in mb.monsterData ){
+				lv += md.level;
+				cnt++;
+			}
+		}
+		avgLv = cnt > 0 ? lv / cnt : 0;
+		renewal( monsterParty, -1, false );
 	}
 
 	void Update()
 	{
-		//	戦闘データができたら敵を並べる
-		if( monsterParty == null && bc.cmdInputDataSetSwitch == 1 ){
-			monsterParty = bc.monsterParty;
-			float lv = 0;
-			int cnt = 0;
-			foreach( Members mb in monsterParty.member ){
-				foreach( MonsterDataSet md in mb.monsterData ){
-					lv += md.level;
-					cnt++;
-				}
-			}
-			avgLv = cnt > 0 ? lv / cnt : 0;
-			renewal( monsterParty, -1, false );
-		}
 		//	全員の表示が終わったら次の攻撃へ
 		if( onDMview ){
 			bool chk = true;

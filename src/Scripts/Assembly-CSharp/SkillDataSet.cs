@@ -438,10 +438,10 @@ public class SkillDataSet{
 
 		PlayerPartyDataSet	ud = gameDatas.Instance.userData.PlayerPartyData;
 		BuffData			bft = new BuffData();
-		BuffData			bftid = new BuffData();
+		BuffData			bftid = null;
 		Debug.Log( "******************** GetBuffData("+eid+")" );
 		if( ( rem = effect.Find(b => b.id == "BU010" ) ) != null ){
-			bftid.Set( rem.id, rem.power, rem.GetPower( level )/10 );
+			bftid = new BuffData( rem.id, rem.power, rem.GetPower( level )/10 );
 		}
 
 		if( ( tmp = effect.Find(a => a.id == eid ) ) != null ){

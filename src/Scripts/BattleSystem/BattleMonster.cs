@@ -512,7 +512,7 @@ namespace BattleSystem
 			bool ret = false;
 			int skl;
 			if((skl = mp.member[wkci.attackNo].GetBattleSkillOrder(wkci.indexNo[0])) > -1){
-				SetSkill(wkci, skl);
+				wkci.category.Set(0, skl);
 				ret = this.SelectTarget(wkci, 100);
 			}
 			return ret;
@@ -646,7 +646,7 @@ namespace BattleSystem
 			switch(wkci.GetSkill().type){
 			case 0:
 			case 1:
-				ret = SelectAttackSub(wkci, wkci.category.id);
+				ret = (wkci.targetNo = pp.GetAITarget(wkci, md.targetSelector, 0)) > -1;
 				wkci.pattern = 1;	//fix
 				break;
 			case 2:

@@ -17,7 +17,7 @@ namespace BattleSystem {
 			if (ac.flg == true) {
 				int c = 0;
 				while (c < dat.Count) {
-					if (dat [c].side == 0 && ac.member.Find (a => a == dat [c].no) > -1) {
+					if (dat [c].side == 0 && ac.member.FindIndex (a => a == dat [c].no) > -1) {
 						wkAssaultIni.Add(new InitiativeListData(dat [c]));
 						wkCnt = (wkCnt == -1) ? c:wkCnt;
 						dat.RemoveAt(c);

@@ -63,8 +63,8 @@ public class BattleCalc : MonoBehaviour
 	int							m_atk, m_grd;
 	int							m_hit;
 
-	//	戦闘データの設定（遭遇したパーティーを難易度とレベルで生成）
-	public void Init()
+	//	遭遇したパーティーを難易度とレベルで生成（シーンの表示より先に）
+	void Awake()
 	{
 		userDataSet ud = gameDatas.Instance.userData;
 		gameData = ud.GameData;
@@ -73,6 +73,11 @@ public class BattleCalc : MonoBehaviour
 		skillData = ud.SkillData;
 		monsterParty = new MonsterPartyDataSet( gameDatas.Instance.getExtData<MonsterPartyDataSet>().Find( a => a.id == gameData.battleInfo.battlePartyNo ) );
 		monsterParty.Init( gameDatas.Instance.getExtData<MonsterDataSet>() );
+	}
+
+	//	戦闘データの設定
+	public void Init()
+	{
 		playerPartyData.SetBattleHPAll();
 		monsterParty.SetBattleHPAll();
 		gameData.battleInfo.IncRound();
