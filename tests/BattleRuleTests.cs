@@ -177,26 +177,26 @@ public class BattleRuleTests
 	}
 
 	[Fact]
-	public void LimitBreakAndEscapeComeFromTheMenu()
+	public void LimitBreakRecastItemsAndEscapeComeFromTheMenu()
 	{
-		// a limit point reserved in the menu breaks for this round: stats x1.25, skills boosted
+		// round 1: a limit point reserved breaks for this round (stats x1.25, skills boosted);
+		// アレン and リナ attack group 0, ガイ guards アレン (wall and defence up, recast 2)
 		World.Reset();
-		BattleScene.Build(0);
+		gameDatas.Instance.getExtData<MonsterDataSet>().ForEach(m => m.basic.hp.max = 1000);
+		BattleScene.Build(1);
 		var bc = BattleScene.Bc;
+		var mm = BattleScene.Mm;
 		var lb = Ud.PlayerPartyData.limitBreak;
 		lb.limitPoint = 1;
 		Host.RunUntil(() => bc.cmdInputPlayerSwitch == 2, 100);
-		BattleScene.Mm.onLimitBreak();
-		BattleScene.Mm.onLimitBreak();
-		// アレン and リナ attack group 0, ガイ drinks a potion (reserved from the bag, used at his turn)
-		BattleScene.Mm.onSkill(0);
+		mm.onLimitBreak();
+		mm.onLimitBreak();
+		mm.onSkill(0);
 		BattleScene.Mc.selectTarget(0);
-		BattleScene.Mm.onSkill(0);
+		mm.onSkill(0);
 		BattleScene.Mc.selectTarget(0);
-		BattleScene.Mm.onItem(0);
-		BattleScene.Mm.onMember(2);
-		Assert.Equal(2, Ud.userItem[0].count[1]);
-		Assert.Equal(0, BattleScene.Mm.itemReserve[2]);
+		mm.onSkill(1);
+		mm.onMember(0);
 		Assert.Equal(0, lb.limitPoint);
 		Assert.True(lb.CheckLimitBreak());
 		Ud.CharaData[0].SetAllStatus();
@@ -205,16 +205,33 @@ public class BattleRuleTests
 		Assert.True(bc.skillBoostFlg);
 		Assert.True(Host.RunUntil(() => bc.cmdInputPlayerSwitch == 2, 2000));
 		Assert.False(lb.CheckLimitBreak());
-		Assert.Equal(-1, BattleScene.Mm.itemReserve[2]);
+		Assert.True(Ud.CharaData[0].buff.FindBuff("BU020"));
+		Assert.Equal(2, Ud.SkillData[3].recast);
+
+		// round 2: 守護 is recasting; ガイ drinks a potion, reserved from the bag and used at his turn
+		for (int p = 0; p < 2; p++) {
+			mm.onSkill(0);
+			BattleScene.Mc.selectTarget(bc.monsterParty.member.FindIndex(a => a.monsterData.Count > 0));
+		}
+		mm.onSkill(1);
+		Assert.Equal(-1, mm.IP[2].attackNo);
+		mm.onItem(0);
+		mm.onMember(2);
 		Assert.Equal(2, Ud.userItem[0].count[1]);
+		Assert.Equal(0, mm.itemReserve[2]);
+		Assert.True(Host.RunUntil(() => bc.cmdInputPlayerSwitch == 2, 2000));
+		Assert.Equal(-1, mm.itemReserve[2]);
+		Assert.Equal(1, Ud.SkillData[3].recast);
+
 		// hits fill the gauge outside the break, 100 makes a point
+		lb.limitGauge = lb.limitPoint = 0;
 		bc.CalcLG(0, 60);
 		bc.CalcLG(0, 60);
 		Assert.Equal(1, lb.limitPoint);
 		Assert.Equal(20, lb.limitGauge);
 
-		// slow monsters: the party gets away
-		bc.monsterParty.member[0].monsterData.ForEach(m => m.status.agi = 0);
+		// a quick party gets away
+		Ud.CharaData.ForEach(c => c.basic.agi = 5000);
 		Assert.True(Host.RunUntil(() => {
 			if (bc.cmdInputPlayerSwitch == 2) BattleScene.Mm.onEscape();
 			return bc.battleProc == 900;
@@ -224,6 +241,7 @@ public class BattleRuleTests
 
 		// the dragon lets nobody go: the monsters act and the next round comes
 		World.Reset();
+		Ud.CharaData.ForEach(c => { c.basic.hp.max = 1000; c.SetAllStatus(); c.status.hp.Max(); });
 		BattleScene.Build(2);
 		Host.RunUntil(() => BattleScene.Bc.cmdInputPlayerSwitch == 2, 100);
 		BattleScene.Mm.onEscape();
