@@ -126,6 +126,10 @@ public class OptionSoundTests
 		mc.onWindowAlpha(0.5f);
 		mc.onFullScreen(true);
 		vc.OnBgmVolume(0.5f);
+		var bo = World.Child(root, "BackPanel/BattlePanel").AddComponent<OptionBattleControl>();
+		bo.onBattleWait(false);
+		bo.onBattleTime(1.5f);
+		bo.onCutin(2);
 		Assert.True(Screen.fullScreen);
 		oc.Hide();
 		Host.Run(20);
@@ -139,6 +143,9 @@ public class OptionSoundTests
 		Assert.Equal(0.5f, read.optoinData.avgOption.windowAlpha);
 		Assert.Equal(0.5f, read.optoinData.audioOption.BgmVolume);
 		Assert.True(read.systemData.fullScreen);
+		Assert.False(read.optoinData.battleOption.clickWait);
+		Assert.Equal(1.5f, read.optoinData.battleOption.batttleSpeed);
+		Assert.Equal(2, read.optoinData.battleOption.cutIn);
 		Assert.DoesNotContain(Host.Log, l => l.StartsWith("Exception"));
 	}
 
