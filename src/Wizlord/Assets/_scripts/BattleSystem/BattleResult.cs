@@ -262,7 +262,7 @@ namespace BattleSystem
                 msc.inventoryPanel.ItemTempPanel.items.Add(drop);
             }
 
-            msc.SetSelectedSetup(DeliveryEnd, null);
+            msc.SetSelectedSetup(DeliveryEnd, new GameObject[3]);
             msc.SetStatusMode(4);
             msc.SetSelectbleShow(3);
         }
@@ -890,7 +890,7 @@ namespace BattleSystem
             avgHP = maxHP / mm.resultData.spawnMobs;
             totalGold = Random.Range(0, 99999);
             getScore = Random.Range(0, 999999);
-            round = gameDatas.Instance.userData.GameData.battleInfo.GetRound();
+            round = mm.resultData.round = gameDatas.Instance.userData.GameData.battleInfo.GetRound();
             destroy = mm.resultData.deathMobs;
             maxDamage = mm.resultData.maxDamage.damage;
             totalDamage = mm.resultData.totalDamage;
