@@ -5,7 +5,8 @@ using UnityEngine.UI;
 
 // The battle scene as its scripts look it up: the BattleMain object with BattleCalc and BattleMonster, the
 // PlayerController, MobController and MainMenu objects, and the display objects they find by name
-// (party cards unit0-5, members Z0/P00-P05, monster groups G0-G2/M00-M04, commandFace, ...).
+// (party view with cards unit0-5, members Z0/P00-P05, monster groups G0-G2/M00-M04 with their HP bars, enemy info
+// window, commandFace, effect prefabs, ...), inspector fields set; the debug scene's window on demand (Debugger).
 // Fast battle option (no click, short waits, effects skipped), as the options screen would set it.
 static class BattleScene
 {
@@ -49,7 +50,16 @@ static class BattleScene
 		Mm.bcm = btl;
 		Mm.wait = 0.1f;
 
-		Obj("EffectController").AddComponent<EffectController>().particles = new List<GameObject>();
+		// effects: a hit spark and a shot (ProductEffect) that end by themselves
+		var spark = Particle("spark");
+		var shot = new GameObject("shot");
+		shot.AddComponent<ParticleSystem>();
+		var pe = shot.AddComponent<ProductEffect>();
+		pe.projectileParticle = Particle("projectile");
+		pe.impactParticle = spark;
+		pe.trailParticles = new GameObject[0];
+		Host.Prefab(shot);
+		Obj("EffectController").AddComponent<EffectController>().particles = new List<GameObject> { spark, shot };
 		Obj("ComboBox").AddComponent<Kender.uGUI.ComboBox>();
 		Obj("SoundObjects").AddComponent<CoreSystem.SoundManager5>();
 		World.Child(Obj("GeneralTextWindow"), "Panel/Text").AddComponent<GeneText>();
@@ -66,29 +76,106 @@ static class BattleScene
 		plate.AddComponent<skillPlate>().txtSprit = World.Child(plate, "txt");
 		plate.transform.Find("txt").gameObject.AddComponent<SpriteRenderer>();
 
-		for (int p = 0; p < 6; p++) {
-			var unit = Obj("unit" + p);
-			foreach (var path in new[] { "Panel/unitPanel/unitImage", "Panel/unitPanel/unitImage/unitImage2", "Panel/memberStatus_sub/subImage" })
-				World.Child(unit, path).AddComponent<Image>();
-			World.Child(unit, "Panel/memberStatus_numPanel/hpImage").AddComponent<CoreSystem.valueBarControl>();
-			World.Child(unit, "Panel/memberStatus_numPanel/mpImage").AddComponent<CoreSystem.valueBarControl>();
-			World.Child(unit, "Panel/staPanel");
-			unit.AddComponent<unitBlockControl>();
+		// party cards unit0-5 made by the party view from its prefab; members P00-P05 in the zones Z0/Z1
+		Host.AddResource("unitBlockPrefab", MenuScene.UnitBlock());
+		var view = Obj("memberStatusViewPrefab");
+		view.AddComponent<Canvas>();
+		World.Child(view, "memberStatus_Panel/memberStatusUp_Panel");
+		view.AddComponent<memberStatusViewControl>();
+		Obj("statusCanvasPrefab").AddComponent<Canvas>();
+		for (int p = 0; p < 6; p++)
 			World.Child(Obj(p < 3 ? "Z0" : "Z1"), string.Format("P{0:D2}", p)).AddComponent<MemberController>().P = p;
-		}
+		Obj("Z0").AddComponent<ZoneController>();
+		Obj("Z1").AddComponent<ZoneController>().groupNo = 1;
+
+		// monster groups G0-G2 of units M00-M04 at their places, their HP bars and the enemy info window
+		var info = Obj("MobInfoWindow");
+		UnityEngine.Material grey = Mat("grayScale"), sprite = Mat("mobSprite"), lit = Mat("pMat"), unlit = Mat("dMat");
+		info.AddComponent<Canvas>();
 		for (int g = 0; g < 3; g++) {
 			var grp = Obj("G" + g);
+			grp.transform.position = new Vector3(g * 4f - 4f, 1f, 0f);
+			var bars = Obj("MobHpBars" + g).AddComponent<MobHpBars>();
+			bars.G = g;
+			bars.HpBars = new List<GameObject>();
+			bars.namePlate = World.Child(bars.gameObject, "name").AddComponent<Text>();
+			var gi = World.Child(info, "infoPanel/G" + g + "info");
+			foreach (var n in new[] { "level", "tribe", "name", "count", "size", "pow", "def", "agi", "tec", "mnd", "she", "predisposition", "weakness", "res00", "res01", "res02", "res03", "res04", "res05", "res06", "res07" })
+				World.Child(gi, n).AddComponent<Text>();
+			World.Child(gi, "mobImage").AddComponent<Image>();
 			for (int m = 0; m < 5; m++) {
 				var mob = World.Child(grp, string.Format("M{0:D2}", m));
 				mob.AddComponent<SpriteRenderer>();
 				var uc = mob.AddComponent<unitController>();
 				uc.G = g;
 				uc.M = m;
+				uc.vec = mob.transform.position = grp.transform.position + new Vector3(m % 3 * 1.2f - 1.2f + m / 3 * 0.6f, m / 3 * 0.5f, 0f);
+				uc.DeadParticle = uc.SpawnParticle = spark;
+				uc.grayScale = grey;
+				uc.mobSprite = sprite;
+				var bar = World.Child(bars.gameObject, "bar" + m);
+				bar.AddComponent<Slider>();
+				bars.HpBars.Add(bar);
+				var mp = World.Child(gi, string.Format("M{0:D2}Panel", m));
+				World.Child(mp, "dent").AddComponent<Text>();
+				World.Child(mp, "bars").AddComponent<Image>();
+				World.Child(mp, "bars/HP").AddComponent<Slider>();
+				World.Child(mp, "bars/MP").AddComponent<Slider>();
+				foreach (var n in new[] { "HP", "MP", "POW", "DEF", "AGI", "TEC", "MAG", "SHE" }) {
+					World.Child(mp, "Fall/" + n).AddComponent<Image>();
+					World.Child(mp, "Rise/" + n).AddComponent<Image>();
+				}
+				for (int k = 0; k < 12; k++) {
+					World.Child(mp, string.Format("Debuff/buff{0:D2}", k)).AddComponent<Image>();
+					World.Child(mp, string.Format("Buff/buff{0:D2}", k)).AddComponent<Image>();
+				}
 			}
-			grp.AddComponent<GroupSelecter>().groupNo = g;
+			var gs = grp.AddComponent<GroupSelecter>();
+			gs.groupNo = g;
+			gs.pMat = lit;
+			gs.dMat = unlit;
 		}
+		info.AddComponent<MobInfoWindow>();
 		foreach (var go in s_roots)
 			go.SetActive(true);
+	}
+
+	// the debug battle scene's window: its toggles, buff and debuff lists, the monsters' HP bars and the debug text
+	public static DebugWindow Debugger()
+	{
+		Mm.debugText = new GameObject("debugText").AddComponent<Text>();
+		new GameObject("buffs").AddComponent<Kender.uGUI.ComboBox>();
+		new GameObject("debuffs").AddComponent<Kender.uGUI.ComboBox>();
+		var go = new GameObject("DebugWindow");
+		go.SetActive(false);
+		go.AddComponent<Canvas>();
+		var dw = go.AddComponent<DebugWindow>();
+		dw.comboBox = GameObject.Find("ComboBox");
+		dw.mobGauge = new List<MobHpBars>();
+		for (int g = 0; g < 3; g++)
+			dw.mobGauge.Add(GameObject.Find("MobHpBars" + g).GetComponent<MobHpBars>());
+		foreach (var n in new[] { "HPHeal", "MPHeal", "HPDama", "MPDama", "crit", "miss", "resi", "bloc" })
+			World.Set(dw, n, World.Child(go, n).AddComponent<Toggle>());
+		go.SetActive(true);
+		return dw;
+	}
+
+	// a material of the inspector (the stand-in makes one for each renderer)
+	static UnityEngine.Material Mat(string name)
+	{
+		var go = new GameObject(name);
+		Host.Prefab(go);
+		return go.AddComponent<SpriteRenderer>().material;
+	}
+
+	// a particle effect prefab that ends itself when its particles stop
+	static GameObject Particle(string name)
+	{
+		var go = new GameObject(name);
+		go.AddComponent<ParticleSystem>();
+		go.AddComponent<ParticleControl>();
+		Host.Prefab(go);
+		return go;
 	}
 
 	// a root object of the scene, kept inactive (its scripts wait) until the scene is complete

@@ -662,7 +662,7 @@ namespace BattleSystem {
             gameObject.transform.parent.gameObject.GetComponent<GroupSelecter>().deathCheck[M] = true;
 
             //死亡処理リスト、集積死亡処理
-            if (mobCon.collectFlags.Count > 0) {
+            if (collectFlagsNumber != -1) {
 
                 Debug.Log("[" + G + "組" + M + "番]死亡処理リスト=" + mobCon.collectFlags.Count + " 死亡処理番号="+ collectFlagsNumber);
 

@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Collections;
 using System.Collections.Generic;
 
 namespace BattleSystem
@@ -41,21 +42,22 @@ public class MobController : MonoBehaviour
 
 	BattleCalc						bc;
 	mainmenu						mm;
-	charaCutinMini2					ccm2;
+	PlayerController				pc;
 	List<GroupSelecter>				m_groups = new List<GroupSelecter>();
+	bool							m_show;				//	行動者の演出の後にグループへ渡す
+	bool							m_delay;
 
 	void Start()
 	{
 		bc = bcm.GetComponent<BattleCalc>();
 		mm = GameObject.Find( "MainMenu" ).GetComponent<mainmenu>();
+		pc = GameObject.Find( "PlayerController" ).GetComponent<PlayerController>();
 		damageList2 = bc.damageList2;
 		MonsterData = gameDatas.Instance.getExtData<MonsterDataSet>();
 		for( int i = 0; i < 15; i++ ){
 			onEnd.Add( false );
 			limitHitCount.Add( 0 );
 		}
-		GameObject cf = GameObject.Find( "commandFace" );
-		ccm2 = cf != null ? cf.GetComponent<charaCutinMini2>() : null;
 		for( int i = 0; i < 3 && GameObject.Find( "G" + i ) != null; i++ ){
 			m_groups.Add( GameObject.Find( "G" + i ).GetComponent<GroupSelecter>() );
 		}
@@ -71,6 +73,7 @@ public class MobController : MonoBehaviour
 		}
 		avgLv = cnt > 0 ? lv / cnt : 0;
 		renewal( monsterParty, -1, false );
+		StartCoroutine( showGroups() );
 	}
 
 	void Update()
@@ -107,7 +110,8 @@ public class MobController : MonoBehaviour
 		onAllDamage();
 	}
 
-	//	ダメージを受けたグループに表示させる（グループが終わると bc.endDispFlg）
+	//	ダメージを受けたグループに表示させる：行動者の窓・カットイン・モーション・全画面演出（PlayerController と同じもの）の後。
+	//	デバッグ窓の Delay（各体のエフェクトでグループ・全体）は一体ずつ（onGroupDelayHit、最後はクリック待ち）。グループが終わると bc.endDispFlg
 	public void onAllDamage()
 	{
 		if( bc.cmdInputNow.GetAttack() == 0 ){
@@ -115,26 +119,42 @@ public class MobController : MonoBehaviour
 				mm.onItemReserve( mm.itemReserve[bc.cmdInputNow.attackNo] );
 			}
 			mm.itemReserve[bc.cmdInputNow.attackNo] = -1;
-			if( ccm2 != null ){
-				ccm2.movePanel();
-			}
 		}
 		mm.attackCount = 0;
 		mm.clickSkip = false;
 		mm.onlySound = false;
 		limitHitCounter = 0;
 		allAttack = false;
-		onDMview = true;
-		bool hit = false;
-		for( int g = 0; g < m_groups.Count; g++ ){
-			if( damageList2.member.Exists( a => a.damageGroup[g].hitSwitch.Exists( b => b > -1 ) ) ){
-				m_groups[g].onGroupHit();
-				hit = true;
+		delayAttack = false;
+		pc.StartCoroutine( "onPlayerAttackMiniPanel" );
+		m_delay = mm.test && bc.attSkill.displayTarget == 0 && bc.attSkill.scope != (int)SELECT_KIND.ONE;
+		m_show = true;
+	}
+
+	//	グループの表示より先に回る（Start で開始）
+	IEnumerator showGroups()
+	{
+		while( true ){
+			if( m_show && ( pc.effectEnd || mm.clickSkip ) ){
+				m_show = false;
+				onDMview = true;
+				bool hit = false;
+				for( int g = 0; g < m_groups.Count; g++ ){
+					if( damageList2.member.Exists( a => a.damageGroup[g].hitSwitch.Exists( b => b > -1 ) ) ){
+						if( m_delay ){
+							m_groups[g].onGroupDelayHit();
+						} else {
+							m_groups[g].onGroupHit();
+						}
+						hit = true;
+					}
+				}
+				if( !hit ){
+					onDMview = false;
+					bc.endDispFlg = true;
+				}
 			}
-		}
-		if( !hit ){
-			onDMview = false;
-			bc.endDispFlg = true;
+			yield return 0;
 		}
 	}
 
@@ -159,12 +179,13 @@ public class MobController : MonoBehaviour
 		bc.cmdInputNow.Set( 0, no, 0, monsterParty.GetTargetNo( no, 0 ), 0, bc.attSkillId, 0 );
 	}
 
-	//	グループの並びを敵パーティーに合わせる（新しく出たものは登場）
+	//	グループの並びを敵パーティーに合わせる（倒れた分を詰めて移動、新しく出たものは登場）
 	public void renewal( MonsterPartyDataSet mp, int no, bool add )
 	{
 		renewalNow = true;
 		spawnSound = false;
 		for( int g = 0; g < m_groups.Count; g++ ){
+			List<Vector3> pos = new List<Vector3>();
 			for( int m = 0; m < 5; m++ ){
 				unitController uc = m_groups[g].transform.Find( string.Format( "M{0:D2}", m ) ).GetComponent<unitController>();
 				bool on = m < mp.member[g].monsterData.Count;
@@ -174,9 +195,16 @@ public class MobController : MonoBehaviour
 					spawnFlag = true;
 					uc.onSpawn();
 					spawnSound = true;
+				} else if( on && moveGroup[g] && !m_groups[g].oldPosition[m].Equals( uc.vec ) ){
+					uc.move( m_groups[g].oldPosition[m] );
 				}
 				uc.existence = on && uc.existence;
+				pos.Add( uc.vec );
 			}
+			if( m_groups[g].oldPosition.Count < 5 ){
+				moveGroup[g] = false;
+			}
+			m_groups[g].oldPosition = pos;
 		}
 		renewalNow = false;
 	}

@@ -101,7 +101,7 @@ public class MobInfoWindow : MonoBehaviour {
 				mons[i].transform.FindChild("Rise/SHE").GetComponent<Image>().enabled = false;
 				
 				for(int k = 0; k < 12; k ++){
-					mons[i].transform.FindChild(string.Format("Debuf/buff{0:D2}", k)).GetComponent<Image>().enabled = false;
+					mons[i].transform.FindChild(string.Format("Debuff/buff{0:D2}", k)).GetComponent<Image>().enabled = false;
 					mons[i].transform.FindChild(string.Format("Buff/buff{0:D2}", k)).GetComponent<Image>().enabled = false;
 				}
 			}
@@ -149,14 +149,14 @@ public class MobInfoWindow : MonoBehaviour {
 				if(md[i].fall.FindBuff("WE007")){ mons[i].transform.FindChild("Fall/MAG").GetComponent<Image>().enabled = true;}
 				if(md[i].fall.FindBuff("WE008")){ mons[i].transform.FindChild("Fall/SHE").GetComponent<Image>().enabled = true;}
 				
-				if(md[i].fall.FindBuff("ST001")){ mons[i].transform.FindChild("Rise/HP" ).GetComponent<Image>().enabled = true;}
-				if(md[i].fall.FindBuff("ST002")){ mons[i].transform.FindChild("Rise/MP" ).GetComponent<Image>().enabled = true;}
-				if(md[i].fall.FindBuff("ST003")){ mons[i].transform.FindChild("Rise/POW").GetComponent<Image>().enabled = true;}
-				if(md[i].fall.FindBuff("ST004")){ mons[i].transform.FindChild("Rise/DEF").GetComponent<Image>().enabled = true;}
-				if(md[i].fall.FindBuff("ST005")){ mons[i].transform.FindChild("Rise/AGI").GetComponent<Image>().enabled = true;}
-				if(md[i].fall.FindBuff("ST006")){ mons[i].transform.FindChild("Rise/TEC").GetComponent<Image>().enabled = true;}
-				if(md[i].fall.FindBuff("ST007")){ mons[i].transform.FindChild("Rise/MAG").GetComponent<Image>().enabled = true;}
-				if(md[i].fall.FindBuff("ST008")){ mons[i].transform.FindChild("Rise/SHE").GetComponent<Image>().enabled = true;}
+				if(md[i].rise.FindBuff("ST001")){ mons[i].transform.FindChild("Rise/HP" ).GetComponent<Image>().enabled = true;}
+				if(md[i].rise.FindBuff("ST002")){ mons[i].transform.FindChild("Rise/MP" ).GetComponent<Image>().enabled = true;}
+				if(md[i].rise.FindBuff("ST003")){ mons[i].transform.FindChild("Rise/POW").GetComponent<Image>().enabled = true;}
+				if(md[i].rise.FindBuff("ST004")){ mons[i].transform.FindChild("Rise/DEF").GetComponent<Image>().enabled = true;}
+				if(md[i].rise.FindBuff("ST005")){ mons[i].transform.FindChild("Rise/AGI").GetComponent<Image>().enabled = true;}
+				if(md[i].rise.FindBuff("ST006")){ mons[i].transform.FindChild("Rise/TEC").GetComponent<Image>().enabled = true;}
+				if(md[i].rise.FindBuff("ST007")){ mons[i].transform.FindChild("Rise/MAG").GetComponent<Image>().enabled = true;}
+				if(md[i].rise.FindBuff("ST008")){ mons[i].transform.FindChild("Rise/SHE").GetComponent<Image>().enabled = true;}
 				
 				for(int j = 0; j < md[i].debuff.data.Count; j++){
 					mons[i].transform.FindChild(string.Format("Debuff/buff{0:D2}", j)).GetComponent<Image>().sprite = binaryLoad.loadPng2Sprite(getName(md[i].debuff.data[j].id), 0.5f, 0.5f, binaryLoad.LoadType.Auto);

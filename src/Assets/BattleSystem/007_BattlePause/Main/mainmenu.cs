@@ -197,15 +197,15 @@ public class mainmenu : MonoBehaviour
 		return wait;
 	}
 
-	//	デバッグ用ダメージリスト　s:0 プレイヤー 1:モンスター　r:0 単体 1:グループ 2:全体　d:目標　hp:1 ダメージ 0 回復 -1 ミス
+	//	デバッグ用ダメージリスト（いるものだけ）　s:0 プレイヤー 1:モンスター　r:0 単体 1:グループ 2:全体　d:目標　hp:1 ダメージ 0 回復 -1 ミス
 	public DamageList createDamageList( int s, int num, int r, int d, int hp, int hit, bool crit, bool resi, bool bloc, bool dmy = false )
 	{
 		DamageList dl = new DamageList();
 		for( int n = 0; n < num; n++ ){
 			DamageListData dd = new DamageListData();
 			for( int g = 0; g < 3 && !dmy; g++ ){
-				for( int m = 0; m < ( s == 0 ? 6 : 5 ); m++ ){
-					if( ( s == 0 ? g == 0 : r == 2 || g == d ) && ( r != 0 || m == ( s == 0 ? d : 0 ) ) ){
+				for( int m = 0; m < ( s == 0 ? 6 : bc.monsterParty.member[g].monsterData.Count ); m++ ){
+					if( ( s == 0 ? g == 0 && bc.playerPartyData.GetChara( m ) != null : r == 2 || g == d ) && ( r != 0 || m == ( s == 0 ? d : 0 ) ) ){
 						dd.damageGroup[g].SetDamage( m, hp < 0 ? 0 : hp == 0 ? -10 : 10, crit, resi, bloc );
 						dd.damageGroup[g].hitSwitch[m] |= hit;
 					}

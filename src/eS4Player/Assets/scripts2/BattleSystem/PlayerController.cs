@@ -256,7 +256,7 @@ namespace BattleSystem
             Debug.Log("攻撃回数：" + damageList.member.Count);
             limitHitCounter = 0;
             for (int m = 0; m < damageList.member.Count; m++) {
-                for (int n = 0; n < damageList.member[m].damageGroup.Count; n++) {
+                for (int n = 0; n < damageList.member[m].damageGroup[0].damage.Count; n++) {
                     mm.resultData.totalDamage += damageList.member[m].damageGroup[0].damage[n];
                 }
             }
@@ -313,7 +313,7 @@ namespace BattleSystem
             Debug.Log("攻撃回数：" + damageList.member.Count);
             limitHitCounter = 0;
             for (int m = 0; m < damageList.member.Count; m++) {
-                for (int n = 0; n < damageList.member[m].damageGroup.Count; n++) {
+                for (int n = 0; n < damageList.member[m].damageGroup[0].damage.Count; n++) {
                     if (damageList.member[m].damageGroup[0].damage[n] > 0) {
                         mm.resultData.totalDamage += damageList.member[m].damageGroup[0].damage[n];
                     }
@@ -475,13 +475,13 @@ namespace BattleSystem
                                                 if ((Phit & 4) != 0) {
                                                     GameObject.Find("G" + n).transform.FindChild(string.Format("M{0:D2}", o)).GetComponent<unitController>().onBuffs(Phit, Pbuff);
                                                 }
-                                                GameObject.Find("G" + n).transform.FindChild(string.Format("M{0:D2}", o)).GetComponent<unitController>().damageCulc(PhpDm, PmpDm, buff);
+                                                GameObject.Find("G" + n).transform.FindChild(string.Format("M{0:D2}", o)).GetComponent<unitController>().damageCulc(PhpDm, PmpDm, Pbuff);
                                             }
                                         }
                                     }
                                 }
                                 //===========================================
-                                mm.bc.CalcLG(1, mobCon.limitHitCount[m]);
+                                mm.bc.CalcLG(1, limitHitCount[m]);
                                 Debug.Log("待ちタイプ mm.bc.attSkill.display=" + mm.bc.attSkill.display);
                                 bool clickWaited = false;
                                 if (mm.click) {
@@ -611,7 +611,7 @@ namespace BattleSystem
                                     }
                                     Z[zone].transform.Find(string.Format("P{0:D2}", m)).GetComponent<MemberController>().damageCulc(hit, hpDm, mpDm,buff);
                                     //===========================================
-                                    mm.bc.CalcLG(1, mobCon.limitHitCount[m]);
+                                    mm.bc.CalcLG(1, limitHitCount[m]);
                                     //===========================================
                                     // 同時通信用　次のターゲットに演出指示を送る
                                     if (m + 1 < 6) onDLview[m + 1] = true;
