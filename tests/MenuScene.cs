@@ -119,7 +119,8 @@ static class MenuScene
 		new GameObject("DrugPanel");
 		Host.AddResource("ItemPrefab", ItemCell());
 		Host.AddResource("unitBlockPrefab", UnitBlock());
-		var root = new GameObject("statusCanvasPrefab");
+		// in the battle scene the menu sits on the battle's status canvas
+		var root = GameObject.Find("statusCanvasPrefab") ?? new GameObject("statusCanvasPrefab");
 		root.SetActive(false);
 		World.Child(root, "memberPanel").AddComponent<CanvasGroup>();
 		World.Child(root, "memberPanel/memberStatusUp_Panel");
