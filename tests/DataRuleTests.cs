@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
-// rules the jobs rest on: flag store, turn clock, weighted pick, drops, random encounters, party places
+// rules the jobs rest on: flag store, turn clock, weighted pick, drops, random encounters, party places, guild ranks
 public class DataRuleTests
 {
 	[Fact]
@@ -127,5 +127,26 @@ public class DataRuleTests
 		Assert.Equal(new[] { -1, 2, 1, 0 }, pd.member.GetRange(0, 4).ToArray());
 		Assert.Equal("リナ", pd.GetChara(2).name);
 		Assert.Null(pd.GetChara(0));
+	}
+
+	[Fact]
+	public void GuildRanksCostPointsFromTheScoreUpToTheDifficultysMax()
+	{
+		World.Reset();
+		var gm = gameDatas.Instance.userData.GameData;
+		gm.score = 250;
+		var g = new GuildDataSet();
+		g.SetGuildPoint();
+		Assert.Equal(5, g.guildPoint);
+		Assert.True(g.CheckAddGuildRank(1));
+		g.AddGuildRank(1);
+		g.AddGuildRank(1);
+		Assert.Equal(2, g.thiefs);
+		Assert.Equal(2, g.guildPoint);
+		Assert.False(g.CheckAddGuildRank(1));
+		Assert.True(g.CheckAddGuildRank(0));
+		Assert.Equal(9, g.AddGuildRankPoint(20));
+		gm.difficulty = (int)literalDataSet.DifficultyType.MASTER;
+		Assert.Equal(15, g.GetGuildRankMax());
 	}
 }
