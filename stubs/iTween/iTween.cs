@@ -1,5 +1,6 @@
 // Stand-in for iTween: one component per running tween on the target GameObject, moved on by Time.deltaTime in Update. Not iTween's code; written from this project's calls.
 using System;
+using EaseMath = DG.Tweening.EaseMath;
 using System.Collections;
 using System.Collections.Generic;
 using System.Reflection;
@@ -470,37 +471,21 @@ public class iTween : MonoBehaviour
 		return new Color(a.r + (b.r - a.r) * k, a.g + (b.g - a.g) * k, a.b + (b.b - a.b) * k, a.a + (b.a - a.a) * k);
 	}
 
+	// the same curves as the DOTween stand-in's
 	static float Ease(EaseType ease, float time)
 	{
-		double t = time;
-		const double s = 1.70158;
 		switch (ease) {
-		case EaseType.easeInQuad: return (float)(t * t);
-		case EaseType.easeOutQuart: return (float)(1 - Math.Pow(1 - t, 4));
-		case EaseType.easeInCirc: return (float)(1 - Math.Sqrt(Math.Max(0, 1 - t * t)));
-		case EaseType.easeInOutCirc:
-			return (float)(t < 0.5 ? (1 - Math.Sqrt(Math.Max(0, 1 - 4 * t * t))) / 2 : (Math.Sqrt(Math.Max(0, 1 - Math.Pow(-2 * t + 2, 2))) + 1) / 2);
-		case EaseType.easeInOutCubic: return (float)(t < 0.5 ? 4 * t * t * t : 1 - Math.Pow(-2 * t + 2, 3) / 2);
-		case EaseType.easeInOutExpo:
-			if (t <= 0 || t >= 1) return time;
-			return (float)(t < 0.5 ? Math.Pow(2, 20 * t - 10) / 2 : (2 - Math.Pow(2, -20 * t + 10)) / 2);
-		case EaseType.easeOutExpo: return t >= 1 ? 1f : (float)(1 - Math.Pow(2, -10 * t));
-		case EaseType.easeOutBack: return (float)(1 + (s + 1) * Math.Pow(t - 1, 3) + s * Math.Pow(t - 1, 2));
-		case EaseType.easeInOutBack: {
-			double c = s * 1.525;
-			return (float)(t < 0.5 ? Math.Pow(2 * t, 2) * ((c + 1) * 2 * t - c) / 2 : (Math.Pow(2 * t - 2, 2) * ((c + 1) * (t * 2 - 2) + c) + 2) / 2);
-		}
-		case EaseType.easeOutBounce: {
-			const double n = 7.5625, d = 2.75;
-			if (t < 1 / d) return (float)(n * t * t);
-			if (t < 2 / d) { t -= 1.5 / d; return (float)(n * t * t + 0.75); }
-			if (t < 2.5 / d) { t -= 2.25 / d; return (float)(n * t * t + 0.9375); }
-			t -= 2.625 / d;
-			return (float)(n * t * t + 0.984375);
-		}
-		case EaseType.easeOutElastic:
-			if (t <= 0 || t >= 1) return time;
-			return (float)(Math.Pow(2, -10 * t) * Math.Sin((t * 10 - 0.75) * (2 * Math.PI / 3)) + 1);
+		case EaseType.easeInQuad: return EaseMath.Evaluate(DG.Tweening.Ease.InQuad, time);
+		case EaseType.easeOutQuart: return EaseMath.Evaluate(DG.Tweening.Ease.OutQuart, time);
+		case EaseType.easeInCirc: return EaseMath.Evaluate(DG.Tweening.Ease.InCirc, time);
+		case EaseType.easeInOutCirc: return EaseMath.Evaluate(DG.Tweening.Ease.InOutCirc, time);
+		case EaseType.easeInOutCubic: return EaseMath.Evaluate(DG.Tweening.Ease.InOutCubic, time);
+		case EaseType.easeInOutExpo: return EaseMath.Evaluate(DG.Tweening.Ease.InOutExpo, time);
+		case EaseType.easeOutExpo: return EaseMath.Evaluate(DG.Tweening.Ease.OutExpo, time);
+		case EaseType.easeOutBack: return EaseMath.Evaluate(DG.Tweening.Ease.OutBack, time);
+		case EaseType.easeInOutBack: return EaseMath.Evaluate(DG.Tweening.Ease.InOutBack, time);
+		case EaseType.easeOutBounce: return EaseMath.Evaluate(DG.Tweening.Ease.OutBounce, time);
+		case EaseType.easeOutElastic: return EaseMath.Evaluate(DG.Tweening.Ease.OutElastic, time);
 		}
 		return time;
 	}
