@@ -223,9 +223,16 @@ public class OptionSoundTests
 		Host.Run(30);
 		Assert.False(sm.bgm.Source.isPlaying);
 		Assert.True(sm.audios[0].Source.isPlaying);
+		// after a stop the same BGM plays again
+		sm.StopPlayBgm("bgm/b2");
+		Host.Run(10);
+		Assert.True(sm.bgm.Source.isPlaying);
 
 		sm.StopAll();
-		Assert.False(sm.atoms.Source.isPlaying || sm.audios[0].Source.isPlaying);
+		Assert.False(sm.bgm.Source.isPlaying || sm.atoms.Source.isPlaying || sm.audios[0].Source.isPlaying);
+		sm.StopPlayBgm("bgm/b2");
+		Host.Run(10);
+		Assert.True(sm.bgm.Source.isPlaying);
 		Assert.DoesNotContain(Host.Log, l => l.StartsWith("Exception"));
 	}
 

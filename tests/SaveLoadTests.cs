@@ -114,6 +114,7 @@ public class SaveLoadTests
 	{
 		World.Reset();
 		World.Boot();
+		gameDatas.Instance.startPlayTimes = System.DateTime.Now.AddHours(-1);
 		var s = Screen(out var dc);
 		s.OnSaveShow();
 		Host.Run(30);
@@ -129,7 +130,7 @@ public class SaveLoadTests
 		Assert.Equal("タイトル ", Txt(slot, "m_nameText"));
 		Assert.Equal("Lv " + gameDatas.Instance.savedataAttach.memberLevel[0], Txt(slot, "m_levelText"));
 		Assert.Equal("1000 G", Txt(slot, "m_goldText"));
-		Assert.Matches(@"^\d+:\d\d:\d\d$", Txt(slot, "m_playTimeText"));
+		Assert.StartsWith("1:00:", Txt(slot, "m_playTimeText"));
 		Assert.Equal(gameDatas.Instance.savedataAttach.saveTime, Txt(slot, "m_dateText"));
 		Assert.NotNull(World.Get<Image>(slot, "m_snapImage").sprite);
 		Assert.True(World.Get<GameObject>(slot, "m_newMark").activeSelf);
@@ -139,6 +140,10 @@ public class SaveLoadTests
 		Click(slot);
 		Assert.Equal("上書きしますか?", Text(dc));
 		Answer(dc, false);
+		// a second save counts the time played once
+		Click(slot);
+		Answer(dc, true);
+		Assert.StartsWith("1:00:", Txt(slot, "m_playTimeText"));
 		NoException();
 	}
 

@@ -346,10 +346,16 @@ public class StoryTests
 		Host.AddScene("avg", () => p = Scene());
 		var last = Cut("", "2");
 		last.jumpOtption = "town";
-		Write("event1", Cut("", "0"), Cut("", "1"), last);
+		// the node's file goes on in a second file, where the save is made
+		var first = Cut("", "a");
+		first.jumpfile = "event1b";
+		Write("event1", first, Cut("", "x"));
+		Write("event1b", Cut("", "0"), Cut("", "1"), last);
 		RootManagers.RootManager.nextRootNode("event1");
 		RootManagers.RootManager.goRootNode();
 		Assert.True(Host.RunUntil(() => p != null, 100));
+		Wait(p);
+		Click(p);
 		Wait(p);
 		Click(p);
 		Wait(p);
@@ -362,6 +368,7 @@ public class StoryTests
 		p.quickLoad();
 		Assert.True(Host.RunUntil(() => p != before, 200));
 		Wait(p);
+		Assert.Equal("event1b", User.filename);
 		Assert.Equal(1, User.indexNum);
 		Assert.Equal("1", Text(p));
 		Click(p);

@@ -139,7 +139,7 @@ namespace CoreSystem
 		}
 
 		public void StopAll() {
-			bgm.Stop ();
+			StopBgm ();
 			voice.Stop ();
 			atoms.Stop ();
 			foreach (audioDatas obj in audios) {
@@ -243,7 +243,7 @@ namespace CoreSystem
 				bgm.Play(fn, 0, true, false, bgmmodes);
 
 			} else {
-				bgm.Stop();
+				StopBgm();
 			}
 
 			m_isBgmFeading = false;

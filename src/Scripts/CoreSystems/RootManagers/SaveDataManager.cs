@@ -43,11 +43,14 @@ public class userSavedataAttach
 
 	public string[] valueText = new string[10];
 
+	private long m_countedTicks;	//開始・ロード以降、加算済みの時間
+
 	public void setData(gameDatas gd)
 	{
 		DateTime now = DateTime.Now;
 		this.saveTime = now.ToString("yyyy/MM/dd HH:mm:ss");
-		this.playTime += now.Ticks - gd.startPlayTimes.Ticks;
+		this.playTime += now.Ticks - gd.startPlayTimes.Ticks - m_countedTicks;
+		m_countedTicks = now.Ticks - gd.startPlayTimes.Ticks;
 		this.name = (gd.rootManagerSave.SaveName + " " + gd.rootManagerSave.SaveSubName);
 		for (int i = 0; i < 6; i++)
 		{

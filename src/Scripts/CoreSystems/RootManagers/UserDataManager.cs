@@ -80,14 +80,14 @@ public class defaultRootClass : RootManagerEvent
 		{
 			return 1;
 		}
-		avgDataUser.filename = this.m_node.sceneOptions[0];
-		if (this.m_node.sceneOptions.Count > 1)
-		{
-			avgDataUser.jumplabel = this.m_node.sceneOptions[1];
-		}
 		avgDataUser.onLoaded = gameDatas.Instance.onLoaded;
 		if (!gameDatas.Instance.onLoaded)
 		{
+			avgDataUser.filename = this.m_node.sceneOptions[0];
+			if (this.m_node.sceneOptions.Count > 1)
+			{
+				avgDataUser.jumplabel = this.m_node.sceneOptions[1];
+			}
 			avgDataUser.indexNum = 0;
 		}
 		return 0;
