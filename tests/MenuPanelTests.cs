@@ -84,23 +84,23 @@ public class MenuPanelTests
 		// PanelEasingMove: 位置・サイズ・回転・拡大・アルファを0.5秒(25フレーム)で
 		var r = Rect("move", 0f, 0f);
 		var mv = r.gameObject.AddComponent<PanelEasingMove>();
-		bool moved = false;
+		int moved = 0;
 		mv.SetInit(0.5f, 0f, EasingUtil.EasingType.Linear, false);
 		mv.SetPosition(100f, 50f);
 		mv.SetSize(200f, 80f);
 		mv.SetRotations(null, null, null, 0f, 0f, 90f);
 		mv.SetScale(2f, 2f);
 		mv.SetAlpha(0.5f, 0f, false);
-		mv.PlayToMove(() => moved = true);
+		mv.PlayToMove(() => moved++);
 		Host.Run(14);
 		Assert.InRange(r.anchoredPosition.x, 10f, 90f);
 		Assert.InRange(r.sizeDelta.x, 110f, 190f);
 		Assert.InRange(r.localEulerAngles.z, 10f, 80f);
 		Assert.InRange(r.localScale.x, 1.1f, 1.9f);
 		Assert.InRange(r.GetComponent<Image>().color.a, 0.1f, 0.9f);
-		Assert.False(moved);
+		Assert.Equal(0, moved);
 		Host.Run(20);
-		Assert.True(moved);
+		Assert.Equal(1, moved);
 		Assert.Equal(new Vector2(100f, 50f), r.anchoredPosition);
 		Assert.Equal(new Vector2(200f, 80f), r.sizeDelta);
 		Assert.Equal(90f, r.localEulerAngles.z, 3);
@@ -111,6 +111,7 @@ public class MenuPanelTests
 		Host.Run(30);
 		Assert.Equal(0f, r.anchoredPosition.x, 3);
 		Assert.True(es.enabled);
+		Assert.Equal(1, moved);
 
 		// PanelEasingPanel: 右から入って出る
 		var calls = new List<bool>();

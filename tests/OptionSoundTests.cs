@@ -57,6 +57,9 @@ public class OptionSoundTests
 		var gd = gameDatas.Instance;
 		gd.optoinData.avgOption.autoModeTime = 3.5f;
 		gd.optoinData.audioOption.subVoiceVolume[2] = 0.3f;
+		gd.optoinData.battleOption.clickWait = false;
+		gd.optoinData.battleOption.batttleSpeed = 4f;
+		gd.optoinData.battleOption.cutIn = 1;
 
 		var root = new GameObject("option");
 		root.SetActive(false);
@@ -73,12 +76,17 @@ public class OptionSoundTests
 		var audio = World.Child(root, "BackPanel/AudioPanel");
 		foreach (var p in new[] { "Master", "Bgm", "System", "Fx", "Voice" }) Get<Slider>(audio, p + "Volume/Slider");
 		for (int i = 1; i <= 19; i++) Get<Slider>(audio, "Voice" + i + "/Slider");
-		World.Child(root, "BackPanel/BattlePanel");
+		var battle = World.Child(root, "BackPanel/BattlePanel");
+		var wait = Get<Toggle>(battle, "BattleWait/Toggle");
+		Get<Slider>(battle, "BattleTime/Slider");
+		var cutin = Get<coreButtonGroupExpander>(battle, "Cutin/Button0");
+		for (int i = 0; i < 3; i++) World.Set(Get<coreButtonExpander>(battle, "Cutin/Button" + i), "m_ButtonGroupTarget", cutin);
 		var tabs = Group(root, "BackPanel/ButtonPanels", 3);
 		var mc = main.AddComponent<OptionMainControl>();
 		var vc = audio.AddComponent<VolumeControl>();
+		var bo = battle.AddComponent<OptionBattleControl>();
 		var oc = root.AddComponent<OptionControl>();
-		foreach (var c in new ComponentsControlBase[] { mc, vc, oc }) c.ResetControlComponents();
+		foreach (var c in new ComponentsControlBase[] { mc, vc, bo, oc }) c.ResetControlComponents();
 		World.Set(vc, "m_AudioClipFx", Resources.Load<AudioClip>("se/test"));
 		root.SetActive(true);
 		Host.Run(2);
@@ -93,6 +101,9 @@ public class OptionSoundTests
 		Assert.True(Get<Toggle>(main, "Confirmation/Toggle1").isOn);
 		Assert.True(On(Get<ToggleGroup>(main, "FullScreen"), 0));
 		Assert.True(On(tabs, 0));
+		Assert.False(wait.isOn);
+		Assert.Equal(4f, Get<Slider>(battle, "BattleTime/Slider").value);
+		Assert.Same(World.Child(battle, "Cutin/Button1"), cutin.selectChain);
 		Assert.Equal(-80f, Db("FxVolume"));
 		oc.ShowMode(2);
 		Assert.True(audio.activeSelf);
@@ -121,12 +132,15 @@ public class OptionSoundTests
 		Assert.True(gd.optoinData.defaultOption.quickSaveDialog);
 		Assert.Equal(1f, gd.optoinData.audioOption.MasterVolume);
 		Assert.Equal(1f, Get<Slider>(audio, "MasterVolume/Slider").value);
+		Assert.True(gd.optoinData.battleOption.clickWait);
+		Assert.Equal(2.5f, gd.optoinData.battleOption.batttleSpeed);
+		Assert.True(wait.isOn);
+		Assert.Same(World.Child(battle, "Cutin/Button0"), cutin.selectChain);
 
 		mc.onToggle1(false);
 		mc.onWindowAlpha(0.5f);
 		mc.onFullScreen(true);
 		vc.OnBgmVolume(0.5f);
-		var bo = World.Child(root, "BackPanel/BattlePanel").AddComponent<OptionBattleControl>();
 		bo.onBattleWait(false);
 		bo.onBattleTime(1.5f);
 		bo.onCutin(2);

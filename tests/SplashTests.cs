@@ -43,5 +43,8 @@ public class SplashTests
 		splash.OnPointerClick(new PointerEventData(EventSystem.current));
 		Host.Step();
 		Assert.Equal("title2scene", Host.Scene);
+		// the sequence is ended: the title is not loaded again
+		Host.Run(1000);
+		Assert.Single(Host.SceneLog, "title2scene");
 	}
 }

@@ -67,5 +67,10 @@ namespace DG.Tweening
 		{
 			return t;
 		}
+
+		public static void Kill(this Tween t, bool complete = false)
+		{
+			t.Kill(complete);
+		}
 	}
 }

@@ -329,6 +329,7 @@ public class PanelEasingMove : ComponentsControlBase
             playName = string.Empty;
         }
         stRect.toSet(GetComponent<RectTransform>());
+        m_callBack.RemoveAllListeners();
         if (ca != null)
         {
             m_callBack.AddListener(ca);

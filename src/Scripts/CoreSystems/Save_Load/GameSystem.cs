@@ -431,6 +431,12 @@ public class BattleOptionDataSet : IOptionDataSetBase
 
 	public void ResetValue()
 	{
+		this.cutIn = 0;
+		this.autoInput = 0;
+		this.startMessage = false;
+		this.clickWait = true;
+		this.batttleSpeed = 2.5f;
+		this.particleEffect = true;
 	}
 }
 

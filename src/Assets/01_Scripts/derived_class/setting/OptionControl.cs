@@ -55,6 +55,7 @@ public class OptionControl : ComponentsControlBase, IPointerClickHandler {
 		if (b) { 
 			m_MainPanel.GetComponent<OptionMainControl> ().ResetOptionValue ();
 			m_AudioPanel.GetComponent<VolumeControl> ().ResetOptionValue ();
+			m_BattlePanel.GetComponent<OptionBattleControl> ().ResetOptionValue ();
 		}
 	}
 	
@@ -93,6 +94,7 @@ public class OptionControl : ComponentsControlBase, IPointerClickHandler {
 	{
 		ShowInit ();
 		m_MainPanel.GetComponent<OptionMainControl> ().SetOptionViewValue();
+		m_BattlePanel.GetComponent<OptionBattleControl> ().SetOptionViewValue();
 		m_AudioPanel.GetComponent<VolumeControl> ().inOptionValueSet();
 		ShowMode (0);
 		CoreSystem.coreToggleExpander.SetToggleGroup (m_TopBottom, 0);

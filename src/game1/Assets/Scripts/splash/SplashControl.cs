@@ -9,6 +9,7 @@ public class SplashControl : MonoBehaviour, IPointerClickHandler {
 	private Transform m_Camera;
 	[SerializeField]
 	private Image m_Image;
+	private Sequence m_Sequence;
 
 	public bool IsShow;
 
@@ -40,6 +41,7 @@ public class SplashControl : MonoBehaviour, IPointerClickHandler {
 		sequence.Join(m_Image.DOFade(1,1.0f).SetDelay(0.5f).SetEase(Ease.Linear));
 		sequence.AppendCallback (ShowEnd);
 		sequence.Play();
+		m_Sequence = sequence;
 	}
 
 	public void ShowEnd()
@@ -49,6 +51,7 @@ public class SplashControl : MonoBehaviour, IPointerClickHandler {
 
 	public void OnPointerClick(PointerEventData eventData)
 	{
+		m_Sequence.Kill ();
 		ShowEnd ();
 	}
 }
