@@ -74,6 +74,10 @@ public class ItemTests
 		Assert.Equal("", User.CharaData[0].equip[0].id);
 		Assert.Same(sword, Shown(bag, 1));
 
+		// an empty cell starts no drag
+		MenuScene.Drag(Cell(bag, 2), Cell(box, 0));
+		Assert.True(Cell(bag, 2).GetComponent<CanvasGroup>().blocksRaycasts);
+
 		// between bag (count[1]) and storage (count[2]), added to what is there
 		MenuScene.Drag(Cell(bag, 0), Cell(box, 0));
 		Assert.Equal(new[] { 0, 5 }, potion.count[1..]);
@@ -112,7 +116,7 @@ public class ItemTests
 		Host.Run(20);
 		Assert.True(loot.isShow && bag.isShow);
 		Assert.Same(drop, Shown(loot, 0));
-		Assert.Equal(loot.items.Count, loot.CntText.value1);
+		Assert.Equal(2, loot.CntText.value1);
 
 		// one onto the bag: merged with the same id, capped at 999
 		User.userItem[0].count[1] = 998;
@@ -125,6 +129,7 @@ public class ItemTests
 		Assert.DoesNotContain(armor, loot.items);
 
 		// all to the bag: new ids added; all deleted
+		loot.items.Add(Item(2, 1));
 		var ids = loot.items.Select(i => i.id).Distinct().ToList();
 		ms.OnAllMove();
 		Assert.Empty(loot.items);
@@ -192,6 +197,9 @@ public class ItemTests
 		var price = shop.transform.Find("shop_Panel/shop_priceText").GetComponent<valueControl>();
 		var page = shop.transform.Find("shop_Panel/shop_pageText").GetComponent<valueControl>();
 		var potion = User.userItem[0];
+		var cartPanel = shop.transform.Find("shop_Panel/shop_cartPanel").gameObject;
+		var listPanel = shop.transform.Find("shop_Panel/shop_ItemPanel").gameObject;
+		var dc = SaveLoadTests.Dialog();
 		Assert.Equal(new[] { 1d, 2d }, new[] { page.value1, page.max1 });
 		shop.pageMove(1);
 		Assert.Equal(new[] { true, true, false }, new[] { cells[0].activeSelf, cells[1].activeSelf, cells[2].activeSelf });
@@ -208,13 +216,15 @@ public class ItemTests
 		cells[1].GetComponent<coreDrugExpander>().OnPointerExit(MenuScene.Pointer());
 		Assert.False(info.activeSelf);
 
-		// to the cart: a unique item once, a stackable one with its count asked
-		MenuScene.Drag(cells[1], null);
-		MenuScene.Drag(cells[0], null);
+		// to the cart when dropped on it: a unique item once, a stackable one with its count asked
+		MenuScene.Drag(cells[1], listPanel);
+		Assert.Empty(shop.carts);
+		MenuScene.Drag(cells[1], cartPanel);
+		MenuScene.Drag(cells[0], cartPanel);
 		Assert.True(count.gameObject.activeSelf);
 		count.AddCount(4);
 		count.OnDecide();
-		MenuScene.Drag(cells[1], null);
+		MenuScene.Drag(cells[1], carts[0]);
 		Assert.Equal(new[] { "IT001", "IT000" }, shop.carts.Select(c => c.id).ToArray());
 		Assert.Equal(550, price.value1);
 		Assert.Same(shop.transform.Find("shop_Panel/shop_cartPanel"), carts[0].transform.parent);
@@ -226,6 +236,8 @@ public class ItemTests
 		count.OnDecide();
 		Assert.Equal(450, price.value1);
 		MenuScene.Drag(carts[0], null);
+		Assert.Equal(450, price.value1);
+		MenuScene.Drag(carts[0], listPanel);
 		Assert.Equal(150, price.value1);
 		Assert.False(carts[1].activeSelf);
 
@@ -235,12 +247,21 @@ public class ItemTests
 		Assert.Equal(6, potion.count[1]);
 		Assert.Empty(shop.carts);
 		potion.count[1] = 997;
-		MenuScene.Drag(cells[0], null);
+		MenuScene.Drag(cells[0], cartPanel);
 		count.AddCount(9);
 		count.OnDecide();
 		Assert.Equal(100, price.value1);
 		shop.ExecuteCart();
 		Assert.Equal(new[] { 999, 750 }, new[] { potion.count[1], User.GameData.gold });
+
+		// not enough gold: nothing bought, the message shown
+		User.GameData.gold = 100;
+		MenuScene.Drag(cells[1], cartPanel);
+		shop.ExecuteCart();
+		Host.Run(20);
+		Assert.Equal("お金が足りません。", SaveLoadTests.Text(dc));
+		Assert.Equal(100, User.GameData.gold);
+		Assert.Single(shop.carts);
 		Assert.DoesNotContain(Host.Log, l => l.StartsWith("Exception"));
 	}
 

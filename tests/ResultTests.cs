@@ -80,9 +80,9 @@ public class ResultTests
 		string[] shown = { rd.round.ToString(), "2", rd.maxDamage.damage.ToString(), rd.evaluation.ToString() };
 		Assert.Equal(shown, new[] { "Round", "Destroy", "MaxDamage", "Evaluation" }.Select(n => br.transform.Find("ResultText/" + n + "-Text").GetComponent<Text>().text));
 		Assert.All(br.evaluate, i => Assert.True(i.enabled));
-		// 2 rounds over the target 0: 2 points (5 if the round were left 0); with kills 4, max damage 1, total 8: 15, "C"
+		// 2 rounds over the target 0: 2 points (5 if the round were left 0); with kills 2 (all that appeared), max damage 1, total 8: 13
 		Assert.Equal(2, rd.CalcRound(0));
-		Assert.Equal(15, rd.evaluation);
+		Assert.Equal(13, rd.evaluation);
 		Assert.Equal("C", World.Get<string>(br, "evalChr"));
 
 		// EXP 95 + 20 / 3 members: Lv 2 (at 100); trust 49 + 1: rank 2 (at 50); the others EXP 6, trust 1
@@ -100,7 +100,7 @@ public class ResultTests
 		// the drops (2 potions from the 2 slimes) in the loot box; discarded through the dialog
 		var loot = ms.inventoryPanel.ItemTempPanel;
 		Assert.True(loot.isShow);
-		Assert.Same(br.dropItems.Single(), loot.items[0]);
+		Assert.Same(br.dropItems.Single(), loot.items.Single());
 		Assert.Equal("回復薬", loot.items[0].name);
 		Assert.Equal(2, loot.items[0].count[1]);
 		br.openDialog();

@@ -42,6 +42,14 @@ namespace UnityEngine
 			Engine.SyncTree(m_go);
 		}
 
+		// true for the parent itself too
+		public bool IsChildOf(Transform parent)
+		{
+			for (Transform t = this; t != null; t = t.m_parent)
+				if (t == parent) return true;
+			return false;
+		}
+
 		public void SetSiblingIndex(int index)
 		{
 			List<Transform> list = m_parent != null ? m_parent.m_children : null;

@@ -67,18 +67,6 @@ public class ItemTempPanelHandler : ComponentsControlBase, IDrawUpdateHandler {
 
 	public void Show () {
 
-		// 不足分を追加
-		var eit=gameDatas.Instance.getExtData<ItemDataSet>();
-		for(int i=0;i<15;i++){
-			var itd=eit[UnityEngine.Random.Range(0,eit.Count)];
-			if(itd!=null){
-				Debug.Log ("iu= "+itd.name);
-				var it = itd.CreateItem2();
-				it.count [1] = 1;
-				items.Add (it);
-			}
-		}
-
 		m_isShow = true;
 		categoryMove (category);
 

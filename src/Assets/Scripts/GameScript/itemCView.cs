@@ -19,12 +19,14 @@ public class itemCView : MonoBehaviour {
 		ImageItem.sprite = Resources.Load<Sprite>("icons/"+itemData.image[0]);
 		ImageItem.enabled = true;
 		TextCount.Set(itemData.count[countView]);
+		GetComponent<Button>().interactable = true;
 	}
 
-	// 空き枠（ドロップ先としては残す）
+	// 空き枠（ドロップ先としては残す、ドラッグはしない）
 	public void Hide(){
 		itemData = null;
 		ImageItem.enabled = false;
 		TextCount.Set(0);
+		GetComponent<Button>().interactable = false;
 	}
 }

@@ -39,6 +39,7 @@ namespace CoreSystem
 
         public static string DrugPlane;
         private Transform m_DrugPlaneBack;
+        private List<GameObject> m_dropPanels;
 
         [SerializeField]
         private coreButtonEvent m_OnBeginDrag = new coreButtonEvent();
@@ -67,6 +68,7 @@ namespace CoreSystem
 
         public void SetDropPanel(List<GameObject> RectObject)
         {
+            m_dropPanels = RectObject;
         }
 
 
@@ -120,7 +122,10 @@ namespace CoreSystem
                 {
                     m_dragTarget.transform.SetParent(m_DrugPlaneBack);
                 }
-                m_OnEndDrag.Invoke(new coreButtonEventData(selectTarget, drop, eventData));
+                if (m_dropPanels == null || (drop != null && m_dropPanels.Exists(a => drop.transform.IsChildOf(a.transform))))
+                {
+                    m_OnEndDrag.Invoke(new coreButtonEventData(selectTarget, drop, eventData));
+                }
 
                 m_dragTarget.GetComponent<RectTransform>().anchoredPosition = Vector2.zero;
                 selectTarget = null;

@@ -882,10 +882,7 @@ namespace BattleSystem
         {
             MobController mc = ((MobController)mobCon).GetComponent<MobController>();
             target = mc.monsterParty.targetRound;
-            for (var i = 0; i < mc.monsterParty.member.Count; i++)
-            {
-                startMob += mc.monsterParty.member[i].count;
-            }
+            startMob = mm.resultData.spawnMobs;
             maxHP = mm.resultData.maxHPMobs;
             avgHP = maxHP / mm.resultData.spawnMobs;
             totalGold = Random.Range(0, 99999);

@@ -179,6 +179,11 @@ public class shopControl : MonoBehaviour {
 	}
 
 	public void ExecuteCart(){
+		string error = ErrorCheck ();
+		if (error != string.Empty) {
+			GameObject.Find ("dialogPrefab").GetComponent<dialogControl> ().QueueDialog (error, null, dialogControl.Mode.Check);
+			return;
+		}
 		gameDatas.Instance.userData.GameData.gold -= priceTotalCount;
 		foreach ( ItemDataSet i in carts ) {
 			addUserItems (uitems, i);
