@@ -28,10 +28,13 @@ public class DataRuleTests
 		var q = new QuestDataSet();
 		q.name = "洞窟";
 		f.SetPack(q);
-		f.SetJson(new LimitBreak());
+		f.SetJson(new LimitBreak { limitPointMax = 5 });
+		var at = new userSavedataAttach();
+		at.memberIds[0] = 4;
+		f.SetAttache(at);
 		Assert.Equal("洞窟", f.GetPack<QuestDataSet>().name);
-		Assert.Equal(3, f.GetJson<LimitBreak>().limitPointMax);
-		Assert.Equal(-1, f.GetAttache<userSavedataAttach>().memberIds[0]);
+		Assert.Equal(5, f.GetJson<LimitBreak>().limitPointMax);
+		Assert.Equal(4, f.GetAttache<userSavedataAttach>().memberIds[0]);
 	}
 
 	[Fact]

@@ -23,6 +23,6 @@ public class memberControl : ComponentsControlBase
 
     public override void SetControlComponents()
     {
-        m_prefabs = CheckGameObjects(m_prefabs, "bg3d");
+        m_prefabs = CheckComponents<GameObject>(m_prefabs, "bg3d");
     }
 }

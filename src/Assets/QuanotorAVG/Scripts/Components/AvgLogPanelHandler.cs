@@ -26,7 +26,7 @@ namespace AvgSystem
 		{
 			nametext = CheckComponents(nametext, "NameText");
 			logtext = CheckComponents(logtext, "Text");
-			VoiceButton = CheckGameObjects(VoiceButton, "Button");
+			VoiceButton = CheckComponents(VoiceButton, "Button");
 			panelImage = GetComponent<Image>();
 		}
 

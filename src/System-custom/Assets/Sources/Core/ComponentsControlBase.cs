@@ -52,12 +52,12 @@ public class ComponentsControlBase : MonoBehaviour
 	public virtual void SetControlComponents() {
 	}
 
-	// 子オブジェクトの部品
-	protected T CheckComponents<T>(T target, string path) where T : Component {
+	// 子オブジェクトの部品（GameObject ならそのもの）
+	protected T CheckComponents<T>(T target, string path) where T : Object {
 		if (target == null) {
 			Transform tr = transform.Find(path);
 			if (tr != null) {
-				target = tr.GetComponent<T>();
+				target = typeof(T) == typeof(GameObject) ? tr.gameObject as T : tr.GetComponent<T>();
 			}
 		}
 		return target;
