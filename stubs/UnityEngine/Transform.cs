@@ -28,8 +28,7 @@ namespace UnityEngine
 		public void SetParent(Transform parent)
 		{
 			if (parent == m_parent || m_destroyed) return;
-			for (Transform t = parent; t != null; t = t.m_parent)
-				if (t == this) throw new InvalidOperationException("SetParent: the new parent is a child of " + name);
+			if (parent != null && parent.IsChildOf(this)) throw new InvalidOperationException("SetParent: the new parent is a child of " + name);
 			Vector3 pos = position;
 			Vector3 euler = eulerAngles;
 			if (m_parent != null) m_parent.m_children.Remove(this);

@@ -49,8 +49,9 @@ public class userSavedataAttach
 	{
 		DateTime now = DateTime.Now;
 		this.saveTime = now.ToString("yyyy/MM/dd HH:mm:ss");
-		this.playTime += now.Ticks - gd.startPlayTimes.Ticks - m_countedTicks;
-		m_countedTicks = now.Ticks - gd.startPlayTimes.Ticks;
+		long played = now.Ticks - gd.startPlayTimes.Ticks;
+		this.playTime += played - m_countedTicks;
+		m_countedTicks = played;
 		this.name = (gd.rootManagerSave.SaveName + " " + gd.rootManagerSave.SaveSubName);
 		for (int i = 0; i < 6; i++)
 		{

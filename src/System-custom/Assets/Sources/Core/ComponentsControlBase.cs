@@ -65,13 +65,7 @@ public class ComponentsControlBase : MonoBehaviour
 
 	// 子オブジェクト
 	protected GameObject CheckGameObjects(GameObject target, string path) {
-		if (target == null) {
-			Transform tr = transform.Find(path);
-			if (tr != null) {
-				target = tr.gameObject;
-			}
-		}
-		return target;
+		return CheckComponents<GameObject>(target, path);
 	}
 
 	// シーン内のオブジェクトの部品
