@@ -188,6 +188,11 @@ public class BattleRuleTests
 		var mm = BattleScene.Mm;
 		var lb = Ud.PlayerPartyData.limitBreak;
 		lb.limitPoint = 1;
+		// before the input begins the buttons do nothing
+		mm.onLimitBreak();
+		mm.onSkill(0);
+		mm.onItem(0);
+		Assert.Equal(3, Ud.userItem[0].count[1]);
 		Host.RunUntil(() => bc.cmdInputPlayerSwitch == 2, 100);
 		mm.onLimitBreak();
 		mm.onLimitBreak();
@@ -219,6 +224,10 @@ public class BattleRuleTests
 		mm.onMember(2);
 		Assert.Equal(2, Ud.userItem[0].count[1]);
 		Assert.Equal(0, mm.itemReserve[2]);
+		// the input has ended: item and skill buttons do nothing
+		mm.onItem(0);
+		mm.onSkill(0);
+		Assert.Equal(2, Ud.userItem[0].count[1]);
 		Assert.True(Host.RunUntil(() => bc.cmdInputPlayerSwitch == 2, 2000));
 		Assert.Equal(-1, mm.itemReserve[2]);
 		Assert.Equal(1, Ud.SkillData[3].recast);
@@ -239,12 +248,14 @@ public class BattleRuleTests
 		Assert.Equal(2, Ud.GameData.battleResult);
 		Assert.Equal(10, bc.escCheckSwitch);
 
-		// the dragon lets nobody go: the monsters act and the next round comes
+		// the dragon lets nobody go: the monsters act and the next round comes; a click after the escape takes no item
 		World.Reset();
 		Ud.CharaData.ForEach(c => { c.basic.hp.max = 1000; c.SetAllStatus(); c.status.hp.Max(); });
 		BattleScene.Build(2);
 		Host.RunUntil(() => BattleScene.Bc.cmdInputPlayerSwitch == 2, 100);
 		BattleScene.Mm.onEscape();
+		BattleScene.Mm.onItem(0);
+		Assert.Equal(3, Ud.userItem[0].count[1]);
 		Host.RunUntil(() => BattleScene.Bc.escCheckSwitch == 11, 100);
 		Assert.True(Host.RunUntil(() => BattleScene.Bc.cmdInputPlayerSwitch == 2, 2000));
 		Assert.Equal(2, Ud.GameData.battleInfo.battleRound);
@@ -293,5 +304,71 @@ public class BattleRuleTests
 		BattleScene.Bc.playerPartyData.SetBattleDE005(ci);
 		Assert.Equal("10:1", ci.pattern + ":" + ci.targetNo);
 		Assert.DoesNotContain(Host.Log, l => l.StartsWith("Exception"));
+
+		// an asleep slime that can pay for no skill puts in no command and the round goes on
+		World.Reset();
+		BattleScene.Build(0);
+		var sleeper = BattleScene.Bc.monsterParty.member[0].monsterData[0];
+		sleeper.debuff.SetBuff("DE001", 1, 3);
+		sleeper.activeM.skills[0].skillData.useMP = 99;
+		Host.RunUntil(() => BattleScene.Bc.cmdInputMonsteSwitch == 3, 200);
+		Assert.Equal(new[] { 1 }, BattleScene.Bc.cmdInputmonster.Select(c => c.indexNo[0]).ToArray());
+		Assert.True(BattleTests.Fight(2000));
+		Assert.DoesNotContain(Host.Log, l => l.StartsWith("Exception"));
+	}
+
+	[Fact]
+	public void TheExtraActionBuffActsAgain()
+	{
+		// BU014: the slime takes its turn twice, acting first or right after the other slime
+		foreach (bool otherFirst in new[] { false, true }) {
+			World.Reset();
+			gameDatas.Instance.getExtData<MonsterDataSet>().ForEach(m => m.basic.hp.max = 1000);
+			BattleScene.Build(0);
+			var bc = BattleScene.Bc;
+			var slime = bc.monsterParty.member[0].monsterData[0];
+			slime.basic.agi = 5000;
+			slime.buff.SetBuff("BU014", 1, 5);
+			if (otherFirst) bc.monsterParty.member[0].monsterData[1].basic.agi = 6000;
+			Assert.True(Host.RunUntil(() => {
+				if (bc.cmdInputPlayerSwitch == 2) BattleScene.Command();
+				return Ud.GameData.battleInfo.battleRound == 2;
+			}, 2000));
+			Assert.Equal(2, bc.initiative.dat.Count(d => d.side == 1 && d.no == 0 && d.gno == 0));
+			Assert.DoesNotContain(Host.Log, l => l.StartsWith("Exception"));
+		}
+	}
+
+	[Fact]
+	public void AGroupBuffReachesTheMonstersGroup()
+	{
+		// アレン waits at the back; the goblins roar on their whole group (scope 6) and all get its BU019
+		World.Reset();
+		Ud.SkillData[7].scope = 6;
+		Ud.PlayerPartyData.SetMember(0, -1);
+		BattleScene.Build(1);
+		var bc = BattleScene.Bc;
+		Assert.True(Host.RunUntil(() => {
+			if (bc.cmdInputPlayerSwitch == 2) BattleScene.Command();
+			return Ud.GameData.battleInfo.battleRound == 2;
+		}, 2000));
+		Assert.DoesNotContain(Host.Log, l => l.StartsWith("Exception"));
+		Assert.All(bc.monsterParty.member[0].monsterData, m => Assert.Equal(50, m.buff.CheckBuff("BU019")));
+	}
+
+	[Fact]
+	public void MonsterSkillScopesAndBuffChecks()
+	{
+		// 再生 heals one (self or ally): it answers the check for oneself, not the one for a group
+		var mp = Calc(1).monsterParty;
+		var gob = mp.member[0].monsterData[0];
+		Assert.Equal(new List<int> { 6 }, gob.activeM.SelectHeal(1, 100, 145));
+		Assert.Empty(gob.activeM.SelectHeal(1, 100, 18));
+		// a planned skill 8 that the monster lacks is not picked
+		Assert.DoesNotContain(8, gob.activeM.SetRandomSkill(3, 8, 100, 1));
+		// a buff of the own group's scope is looked for in that group only
+		gob.buff.SetBuff("BU019", 50, 3);
+		Assert.True(mp.CheckBuff(0, 1, "BU019", 18));
+		Assert.False(mp.CheckBuff(1, 0, "BU019", 18));
 	}
 }

@@ -75,6 +75,16 @@ public class BattleTests
 		Assert.Equal(1, mp.AddMonster(0, 1, gameDatas.Instance.getExtData<MonsterDataSet>()));
 		Assert.Equal("スライム", mp.member[1].monsterData[0].name);
 		Assert.All(mp.GetItem(gameDatas.Instance.getExtData<MonsterDataSet>()), t => Assert.Contains(t.id, new[] { 0, 1 }));
+
+		// a group grows by the number asked, with its battle HP and skill records; a new generation starts them afresh
+		var slimes = mp.member[1];
+		Assert.Equal(0, slimes.Add(0, 1, mp.level, gameDatas.Instance.getExtData<MonsterDataSet>()));
+		Assert.Equal(2, slimes.monsterData.Count);
+		Assert.Equal(slimes.monsterData[1].status.hp.max, slimes.GetBattleHP(1));
+		Assert.Empty(slimes.GetUseSkill(1));
+		mp.member[0].AddUseSkill(0, 7);
+		mp.member[0].Generate(mp.level, gameDatas.Instance.getExtData<MonsterDataSet>(), 0);
+		Assert.Empty(mp.member[0].GetUseSkill(0));
 	}
 
 	[Fact]

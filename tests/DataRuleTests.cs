@@ -72,6 +72,20 @@ public class DataRuleTests
 		var two = all.Gets(3);
 		two.Sort();
 		Assert.Equal(new List<int> { 5, 6 }, two);
+
+		// with a budget (MP): what costs more than is left is never picked, and the pick stops there
+		for (int n = 0; n < 20; n++) {
+			var mp = new NTRandomSelect();
+			mp.Add(0, 1, 5); mp.Add(1, 1, 0); mp.Add(2, 1, 3);
+			var got = mp.Gets(3, 4);
+			got.Sort();
+			Assert.Equal(new List<int> { 1, 2 }, got);
+		}
+		// weight 0 only: nothing
+		var none = new NTRandomSelect();
+		none.Add(7, 0);
+		Assert.Empty(none.Gets(1));
+		Assert.Equal(-1, none.Gets());
 	}
 
 	[Fact]
@@ -92,6 +106,8 @@ public class DataRuleTests
 		Assert.Single(drops);
 		Assert.Equal(0, drops[0].id);
 		Assert.InRange(drops[0].count, 10, 30);
+		gameDatas.Instance.getExtData<MonsterDataSet>()[0].itemDrops[0].rating = 0;
+		Assert.Empty(mp.GetItem(gameDatas.Instance.getExtData<MonsterDataSet>()));
 	}
 
 	[Fact]

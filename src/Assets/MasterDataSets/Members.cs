@@ -132,6 +132,8 @@ public class Members {
   /// </summary>
   public void Generate(int lvl, List<MonsterDataSet> msterdat, int breakCounter) {
     monsterData.Clear();
+    battleSkill.Clear();
+    hpPerFlg.Clear();
     if ( id > -1 ) {
       //Create monster
       for ( int i = 0; i < count; i ++ ) {
@@ -356,8 +358,8 @@ public class Members {
     if ( id == d && monsterData.Count < cnt ){
       i = monsterData.Count;
       res = val;
-      while ( i < 5 ){
-        monsterData.Add( CloneObj.CloneObject<MonsterDataSet>( msterdat[id] ) );
+      while ( i < cnt && res > 0 ){
+        GenerateOne( lvl, msterdat, 0 );
         i ++;
         res --;
       }

@@ -246,7 +246,6 @@ public class MonsterDataSet {
   public double HPmax {
     get {
       this.SetPassiveHpMax(gameDatas.Instance.userData.SkillData.FindAll(a => a.id == this.id));
-      this.SetStatusHpMax();
       return this.status.hp.max;
     }
   }
@@ -258,7 +257,6 @@ public class MonsterDataSet {
   public double MPmax {
     get {
       this.SetPassiveMpMax(gameDatas.Instance.userData.SkillData.FindAll(a => a.id == this.id));
-      this.SetStatusMpMax();
       return this.status.mp.max;
     }
   }
@@ -270,7 +268,6 @@ public class MonsterDataSet {
   public double POW {
     get {
       this.SetPassivePow(gameDatas.Instance.userData.SkillData.FindAll(a => a.id == this.id));
-      this.SetStatusPow();
       return this.status.pow;
     }
   }
@@ -282,7 +279,6 @@ public class MonsterDataSet {
   public double TEC {
     get {
       this.SetPassiveTec(gameDatas.Instance.userData.SkillData.FindAll(a => a.id == this.id));
-      this.SetStatusTec();
       return this.status.tec;
     }
   }
@@ -294,7 +290,6 @@ public class MonsterDataSet {
   public double MND {
     get {
       this.SetPassiveMnd(gameDatas.Instance.userData.SkillData.FindAll(a => a.id == this.id));
-      this.SetStatusMnd();
       return this.status.mnd;
     }
   }
@@ -306,7 +301,6 @@ public class MonsterDataSet {
   public double SHE {
     get {
       this.SetPassiveShe(gameDatas.Instance.userData.SkillData.FindAll(a => a.id == this.id));
-      this.SetStatusShe();
       return this.status.she;
     }
   }

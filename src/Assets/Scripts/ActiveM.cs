@@ -305,8 +305,8 @@ public class ActiveM  {
 			ret2 = false;	//選択するスキルが、選択式スキルではない！
 		if( ret2 ) {
 			for( int i=3;i >=0; i-- ) {
-				v1 = (scope & 15) >> i;
-				v2 = (sb & 15) >> i;
+				v1 = ((scope & 15) >> i) & 1;
+				v2 = ((sb & 15) >> i) & 1;
 				if( v1 > 0 && v2 > 0 ) {
 					ret = true;
 					break;
@@ -359,7 +359,7 @@ public class ActiveM  {
 			ret.AddRange(SelectHeal(10,nowmp));
 		
 		if( attid == 8 ) {
-			if( ret.FindIndex(a=>a == skills[attid].id) == -1 ) {
+			if( ret.FindIndex(a=>a == attid) == -1 ) {
 				Debug.Log("デバッグチェック  予定スキルはリミットスキル");
 				ret.Add(attid);
 			}

@@ -162,7 +162,7 @@ namespace BattleSystem{
 			if( stt < damage.Count ){
 				int		ss = stt;
 				int		dd = dist;
-				while( ss < damage.Count - 1 ){
+				while( ss < damage.Count ){
 					hitSwitch[dd] = hitSwitch[ss];
 					damage[dd] = damage[ss];
 					damageMP[dd] = damageMP[ss];

@@ -289,6 +289,8 @@ namespace BattleSystem
 									mp.AddUseSkill(wkci.attackNo, wkci.indexNo[0], wkci.category.id);
 								}
 								setFlg = true;
+							}else{
+								CmdInputRemove(ci.Count -1);
 							}
 							k = md.actCount;
 						}
@@ -457,6 +459,8 @@ namespace BattleSystem
 				wkci.targetNo = targetNo;
 				wkci.pattern = 1;
 				ret = true;
+			}else{
+				mp.member[wkci.attackNo].AddBattleMP(wkci.indexNo[0], md.activeM.GetSkill(sid).useMP);
 			}
 			return ret;
 		}

@@ -112,6 +112,10 @@ public class NTRandomSelect
 					{
 						num += this.dat[j].val;
 					}
+					if (num <= 0)
+					{
+						break;
+					}
 					num2 = UnityEngine.Random.Range(0, num);
 					num3 = this.PositionCheck(num2);
 					list.Add(this.dat[num3].id);
@@ -138,7 +142,7 @@ public class NTRandomSelect
 				num += this.dat[i].val;
 			}
 			index = UnityEngine.Random.Range(0, num);
-			result = this.dat[this.PositionCheck(index)].id;
+			result = (num > 0) ? this.dat[this.PositionCheck(index)].id : -1;
 		}
 		return result;
 	}
@@ -154,6 +158,7 @@ public class NTRandomSelect
 		{
 			for (int i = 0; i < sel; i++)
 			{
+				this.dat.RemoveAll(a => a.use > nowmp);
 				if (this.dat.Count > 0)
 				{
 					num = 0;

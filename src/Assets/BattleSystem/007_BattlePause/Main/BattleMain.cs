@@ -292,7 +292,7 @@ public class BattleMain : MonoBehaviour
 					} else {
 						if( !bc.ashBU014Flg ){
 							CheckBU014SkillHit();
-							bc.ashBU014Flg = true;
+							bc.ashBU014Flg = ( ciThis+1 < bc.initiative.dat.Count )&&( bc.initiative.dat[ciThis+1] == bc.initiative.dat[ciThis] );
 						} else {
 							bc.ashBU014Flg = false;
 						}
@@ -800,7 +800,7 @@ public class BattleMain : MonoBehaviour
 		PlayerPartyDataSet		pp = bc.playerPartyData;
 		SkillDataSet			sd = wkci.GetSkill();
 
-		Debug.Log("CheckTargetPlayer    pp.member[" + targetmem + "] = " + pp.member[ targetmem ] + "    Death = " + pp.GetChara(targetmem).Death );
+		Debug.Log("CheckTargetPlayer    pp.member[" + targetmem + "] = " + pp.member[ targetmem ] + "    Death = " + ( ( pp.GetChara(targetmem) != null )&&( pp.GetChara(targetmem).Death ) ) );
 		if( ( pp.member[ targetmem ] == -1 ) || ( ( pp.member[ targetmem ] > -1 )&&( pp.GetChara( targetmem ).Death ) ) ){
 			Debug.Log("キャラ " + targetmem + " から再選出");
 			if( sd != null ){
@@ -1440,7 +1440,7 @@ public class BattleMain : MonoBehaviour
 					if( cnt < mp.member.Count ){
 						for( j = 0; j < mp.member[cnt].monsterData.Count; j++ ){
 							if( mp.CheckBattleAlive( cnt, j ) ){
-								wkud.damageGroup[cnt].SetBuff( j, bc.damDebuff );
+								wkud.damageGroup[cnt].SetBuff( j, sd.GetBuffDatas() );
 								retflg = true;
 							}
 						}
@@ -1485,9 +1485,9 @@ public class BattleMain : MonoBehaviour
 		SkillDataSet			sd;
 
 		if( cinow.GetAttack() == 0 ){
-			Debug.Log("行動者Group = " + cinow.attackNo + "行動者ID = " + pp.GetChara( cinow.attackNo ).id + "    目標者Group = " + cinow.targetNo + "    Index = "+ cinow.indexNo[1] + "    ID = " + mp.member[cinow.targetNo].id + "    行動者役割 = " + pp.GetBattleType( cinow.attackNo ) );
+			Debug.Log("行動者Group = " + cinow.attackNo + "行動者ID = " + pp.GetChara( cinow.attackNo ).id + "    目標者Group = " + cinow.targetNo + "    Index = "+ cinow.indexNo[1] + "    ID = " + ( ( cinow.GetTarget() == 0 ) ? pp.GetChara( cinow.targetNo ).id : mp.member[cinow.targetNo].id ) + "    行動者役割 = " + pp.GetBattleType( cinow.attackNo ) );
 		} else {
-			Debug.Log("行動者Group = " + cinow.attackNo + "    Index = " + cinow.indexNo[0] + "    ID = " + mp.member[cinow.attackNo].id + "    目標者Group = " + cinow.targetNo + "    目標者ID = " + pp.GetChara( cinow.targetNo ).id + "    行動者役割 = " + mp.member[cinow.attackNo].monsterData[cinow.indexNo[0]].personalAI );
+			Debug.Log("行動者Group = " + cinow.attackNo + "    Index = " + cinow.indexNo[0] + "    ID = " + mp.member[cinow.attackNo].id + "    目標者Group = " + cinow.targetNo + "    目標者ID = " + ( ( cinow.GetTarget() == 0 ) ? pp.GetChara( cinow.targetNo ).id : mp.member[cinow.targetNo].id ) + "    行動者役割 = " + mp.member[cinow.attackNo].monsterData[cinow.indexNo[0]].personalAI );
 		}
 
 		dlDat.Clear( );
@@ -1604,7 +1604,7 @@ public class BattleMain : MonoBehaviour
 	//	戻り値		なし
 	//
 	//	【処理】
-	// - 攻撃者がプレイヤー陣営の場合のみ
+	// - 攻撃者がプレイヤー陣営でもモンスター陣営でも
 	//	 - バフ14を持っていれば次のイニシアチブ位置に同じ行動を入れ、再度行動を実施する
 	//	【附記】F
 	//	【要検証項目】
@@ -1620,7 +1620,8 @@ public class BattleMain : MonoBehaviour
 						bc.DupCmdInput( ciThis+1 );
 						bc.initiative.dat.Insert( ciThis+1, bc.initiative.dat[ciThis] );
 					}
-				} else {
+				}
+			} else {
 					if( bc.cmdInputNow.indexNo[0] < bc.monsterParty.member[bc.cmdInputNow.attackNo].monsterData.Count ){
 						if( bc.monsterParty.member[bc.cmdInputNow.attackNo].monsterData[bc.cmdInputNow.indexNo[0]].FindBuff( 14 ) ){
 
@@ -1628,7 +1629,6 @@ public class BattleMain : MonoBehaviour
 							bc.initiative.dat.Insert( ciThis+1, bc.initiative.dat[ciThis] );
 						}
 					}
-				}
 			}
 		}
 	}

@@ -96,6 +96,7 @@ public class mainmenu : MonoBehaviour
 		pl.limitBreak.limitPoint -= limitBreakReserve;
 		pl.limitBreak.breakCounter += limitBreakReserve;
 		limitBreakReserve = 0;
+		m_inputNo = 6;
 		mobSelectMode = false;
 		battling = true;
 		bc.endDispWaitFlg = true;
@@ -105,6 +106,9 @@ public class mainmenu : MonoBehaviour
 	//	パレットのスキル（ボタン）
 	public void onSkill( int slot )
 	{
+		if( m_inputNo >= 6 ){
+			return;
+		}
 		CharaDataSet cd = pl.GetChara( m_inputNo );
 		SkillList sl = cd.palette[0].skills[slot];
 		if( sl.Check() && sl.skillData.CheckUse() && sl.skillData.useMP * cd.CheckRate() <= cd.status.mp.now ){
@@ -116,7 +120,7 @@ public class mainmenu : MonoBehaviour
 	public void onItem( int index )
 	{
 		ItemDataSet it = gameDatas.Instance.userData.userItem.Find( a => a.index == index );
-		if( it != null && it.type == 1 && it.CheckCount( 1 ) && it.GetSkill() != null ){
+		if( m_inputNo < 6 && it != null && it.type == 1 && it.CheckCount( 1 ) && it.GetSkill() != null ){
 			it.SubCount( 1, 1 );
 			itemReserve[m_inputNo] = index;
 			SetCommand( 1, index, it.GetSkill() );
@@ -132,7 +136,7 @@ public class mainmenu : MonoBehaviour
 	//	リミットブレイクの予約（入力終了で発動）
 	public void onLimitBreak()
 	{
-		if( pl.limitBreak.limitPoint - limitBreakReserve > 0 ){
+		if( m_inputNo < 6 && pl.limitBreak.limitPoint - limitBreakReserve > 0 ){
 			limitBreakReserve++;
 		}
 	}

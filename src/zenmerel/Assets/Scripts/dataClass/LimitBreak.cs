@@ -22,12 +22,13 @@ public class LimitBreak
 	public void	AddLimitGauge(int val)
 	{
 		limitGauge += val;
-		if (limitGauge >= 100) {
+		while (limitGauge >= 100) {
 			if (limitPoint < limitPointMax) {
 				limitPoint++;
 				limitGauge -= 100;
 			} else {
 				limitGauge = 100;
+				break;
 			}
 		}
 	}

@@ -259,7 +259,7 @@ public class MonsterPartyDataSet
 		MonsterDataSet wkMD;
 		List<TBoxItem> wkret = new List<TBoxItem>();
 		for (int ii = 0; ii < killedLog.Count; ii++) {
- 			if ((wkMD = msterdat.Find(a => a.id == killedLog[ii].id)) != null) {
+ 			if ((wkMD = msterdat.Find(a => a.id == killedLog[ii].id)) != null && wkMD.itemDrops.Exists(a => a.rating > 0)) {
 				wkidx = wkMD.GetItemIndex();
 				wkret.Add(new TBoxItem(wkMD.itemDrops[wkidx].id, 0));
 				for (int jj = 0; jj < killedLog[ii].count; jj++) {
@@ -382,7 +382,7 @@ public class MonsterPartyDataSet
 			else {
 				wlast = no + 1;
 			}
-			wstrt = wlast == no ? no : 0;
+			wstrt = (sb & 12) == 0 ? no : 0;
 			for (int ii = wstrt; ii < wlast; ii++) {
 				if (ii < member.Count) {
 					for (int jj = 0; jj < member[ii].monsterData.Count; jj++) {
@@ -1005,9 +1005,9 @@ public class MonsterPartyDataSet
 			scopedisp = sdat.ChangeScopeDisp();
 			fg = (scopedisp & 4096) == 0 ? false : true;		// 対象選択数0を全体選択と認識させる
 			if ((scopedisp & 1) > 0 && (scopedisp & 768) == 0)	{
-				if (member[ci.attackNo].GetBattleHP(ci.indexNo[1]) <= 0) {
+				if (member[ci.targetNo].GetBattleHP(ci.indexNo[1]) <= 0) {
 					if (!fg) {
-						ci.attackNo = -1;
+						ci.targetNo = -1;
 						ci.indexNo[1] = -1;
 					}
 				}
@@ -1326,7 +1326,7 @@ public class MonsterPartyDataSet
 						break;
 					}
 					member[jj].id = addid;
-					member[jj].name = member.Find(a => a.id == addid).name;
+					member[jj].name = msterdat[addid].name;
 					member[jj].unique = msterdat[addid].type;
 					if (member[jj].AddMonster(level, msterdat, limitBreak.breakCounter)) {
 						CheckIdentifier(jj, member[jj].monsterData.Count - 1);
