@@ -37,6 +37,10 @@ public class ItemTests
 		var sword = User.userItem[1];
 		potion.count[2] = 2;
 		var ms = MenuScene.Build();
+		// no member's status shown yet: an item dropped on an equipment slot stays in the bag
+		ms.inventoryPanel.Show(-1);
+		MenuScene.Drag(Cell(ms.inventoryPanel.ItemPanel, 1), ms.StatusPanel.transform.Find("equp0").gameObject);
+		Assert.Equal(new[] { 1, -1 }, new[] { sword.count[1], sword.hangar });
 		MenuScene.Click(ms.panels[0]);
 		var bag = ms.inventoryPanel.ItemPanel;
 		var box = ms.inventoryPanel.ItembakPanel;
@@ -94,6 +98,15 @@ public class ItemTests
 		MenuScene.Drag(Cell(bag, 1), bag.deletePanel);
 		Assert.DoesNotContain(sword, User.userItem);
 		Assert.Equal(1, inventoryControl.itemMaxCount());
+		// a stack in both: only the side dropped goes
+		potion.count[2] = 2;
+		MenuScene.Drag(Cell(bag, 0), bag.deletePanel);
+		Assert.Equal(new[] { 0, 2 }, potion.count[1..]);
+		potion.count[1] = 3;
+		box.categoryMove(0);
+		MenuScene.Drag(Cell(box, 0), box.deletePanel);
+		Assert.Equal(new[] { 3, 0 }, potion.count[1..]);
+		Assert.Contains(potion, User.userItem);
 		Assert.DoesNotContain(Host.Log, l => l.StartsWith("Exception"));
 	}
 
@@ -128,12 +141,15 @@ public class ItemTests
 		MenuScene.Drag(Cell(loot, 0), loot.deletePanel);
 		Assert.DoesNotContain(armor, loot.items);
 
-		// all to the bag: new ids added; all deleted
+		// all to the bag: new ids added, a unique item kept apart from one of its id; all deleted
 		loot.items.Add(Item(2, 1));
+		var sword = Item(1, 1);
+		loot.items.Add(sword);
 		var ids = loot.items.Select(i => i.id).Distinct().ToList();
 		ms.OnAllMove();
 		Assert.Empty(loot.items);
 		Assert.All(ids, id => Assert.Contains(User.userItem, u => u.id == id));
+		Assert.Contains(sword, User.userItem);
 		Assert.False(loot.isShow);
 		loot.items.Add(Item(3, 1));
 		int n = User.userItem.Count;
@@ -207,6 +223,11 @@ public class ItemTests
 		shop.categoryMove(8);
 		Assert.Equal("回復薬", cells[0].GetComponent<itemLView>().itemData.name);
 		Assert.False(cells[1].activeSelf);
+		// a category with nothing in it stays on its one empty page
+		shop.categoryMove(2);
+		shop.pageMove(1);
+		Assert.Equal(new[] { 1d, 1d }, new[] { page.value1, page.max1 });
+		Assert.False(cells[0].activeSelf);
 		shop.categoryMove(0);
 
 		// hovering shows the item's info
@@ -253,6 +274,10 @@ public class ItemTests
 		Assert.Equal(100, price.value1);
 		shop.ExecuteCart();
 		Assert.Equal(new[] { 999, 750 }, new[] { potion.count[1], User.GameData.gold });
+		// a unique item bought is one more of its own
+		MenuScene.Drag(cells[1], cartPanel);
+		shop.ExecuteCart();
+		Assert.Equal(2, User.userItem.Count(i => i.id == "IT001"));
 
 		// not enough gold: nothing bought, the message shown
 		User.GameData.gold = 100;
@@ -281,5 +306,11 @@ public class ItemTests
 		sword.equipLimit.exclusive = 255;
 		sword.equipLimit.gender = 1;
 		Assert.Equal(2, allen.CheckAddEquip(0, sword));
+		// a level limit is the level needed
+		sword.equipLimit.gender = -1;
+		sword.equipLimit.level = allen.level;
+		Assert.Equal(0, allen.CheckAddEquip(0, sword));
+		sword.equipLimit.level = allen.level + 1;
+		Assert.Equal(3, allen.CheckAddEquip(0, sword));
 	}
 }

@@ -57,6 +57,13 @@ public class PartyMenuTests
 		MenuScene.Drag(ms.panels[0], ms.panels[1]);
 		Assert.Equal(new[] { 1, 0, -1, -1, 2, -1 }, pd.member.GetRange(0, 6).ToArray());
 		Assert.False(ms.spanels[0].activeSelf);
+		// a right-click leaves exchange mode; the toggle enters it again, cards draggable
+		ms.OnPointerClick(MenuScene.Pointer(PointerEventData.InputButton.Right));
+		Host.Run(60);
+		ms.onExchengeMode();
+		Host.Run(60);
+		Assert.Equal(1, ms.viewMode);
+		Assert.True(ms.panels[0].GetComponent<coreDrugExpander>().enableDrag);
 
 		// an item's target: the selectable objects shown, a click on one goes to the callback
 		var got = new List<string>();
@@ -95,6 +102,10 @@ public class PartyMenuTests
 		root.SetActive(true);
 		Host.Run(2);
 		Assert.Equal("アレン", sel.CharTarget.name);
+		// an empty slot leaves the selection as it is
+		var empty = root.transform.Find("memberStatus_Panel/3").gameObject;
+		MenuScene.Click(empty);
+		Assert.Equal(0, sel.selectId);
 
 		var two = root.transform.Find("memberStatus_Panel/1").gameObject;
 		MenuScene.Click(two);
@@ -106,9 +117,11 @@ public class PartyMenuTests
 		Assert.True(sel.StatusTarget.isShow);
 		Assert.Equal("リナ", sel.StatusTarget.selectChar.name);
 		Host.Run(30);
+		MenuScene.Click(empty);
+		Assert.Equal("リナ", sel.StatusTarget.selectChar.name);
 		MenuScene.Click(two);
 		Assert.False(sel.StatusTarget.isShow);
-		Assert.Equal(new[] { "1", "1", "1" }, picked.ToArray());
+		Assert.Equal(new[] { "3", "1", "1", "3", "1" }, picked.ToArray());
 		NoExceptions();
 	}
 
@@ -168,6 +181,21 @@ public class PartyMenuTests
 		ic.onOpneItemPanel();
 		Assert.Equal(1260f, panel.anchoredPosition.x);
 		NoExceptions();
+	}
+
+	// the status panel's EXP to the next level; a stone 61 on the equipment raises the other stones' effect once
+	[Fact]
+	public void NextLevelExpAndStoneEffects()
+	{
+		World.Reset();
+		var c = User.CharaData[0];
+		c.exp = 50;
+		Assert.Equal(50, c.GetViewStatus().nextLevel);
+		var stones = gameDatas.Instance.getExtData<ItemDataSet>()[1].sockets.mStone;
+		stones.Add(new MStone("", 61));
+		stones.Add(new MStone("", 59));
+		c.AddEquipstatus2(0, User.userItem[1]);
+		Assert.Equal(2f, c.GetMstoneEffect(59));
 	}
 
 	// the getters recompute the stats they add rise/fall and the limit break to, so reading them never grows them

@@ -50,6 +50,10 @@ public class SkillEditTests
 		Assert.Equal(5, fire.level);
 		Assert.Equal(new[] { 30, 6 }, new[] { user.CharaData[0].skillPoint, user.CharaData[1].skillPoint });
 		Assert.Equal(new[] { 5d, -1d }, new[] { row.LevelText.value1, row.CostText.value1 });
+		// a member with no skills shows no rows
+		user.SkillData[0].characters = -1;
+		MenuScene.Click(ms.panels[0]);
+		Assert.False(rows[0].activeSelf);
 
 		// a right-click on the menu closes the skill panel first
 		ms.OnPointerClick(MenuScene.Pointer(PointerEventData.InputButton.Right));

@@ -427,6 +427,9 @@ public class midStatusControl : ComponentsControlBase,IDrawUpdateHandler
         if (selectId < 0){
             selectId = 0;
         }
+        if (selectId >= gameDatas.Instance.userData.CharaData.Count){
+            selectId = gameDatas.Instance.userData.CharaData.Count - 1;
+        }
         selectChar = gameDatas.Instance.userData.CharaData[selectId];
 
         m_rectObj.DOComplete(true);
@@ -474,7 +477,7 @@ public class midStatusControl : ComponentsControlBase,IDrawUpdateHandler
 
             if (find != null)
             {
-                selectChar.equip[ss]=null;
+                selectChar.SubEquipstatus(ss);
                 find.count[1] = 1;
                 Debug.Log("item=" + ev.selectTarget.name+ " -> " + selectChar.equip[ss]);
             }

@@ -497,7 +497,7 @@ public class CharaDataSet
 				if ( msid != 61 )
 				{
 					eflist = wkitem.efficacy.FindAll ( delegate( Efficacy a )	{ return a.id == 61; } );
-					effect2 += (float)wkitem.GetMstoneEffect ( 61 );
+					effect2 += (float)wkitem.CalMStonePower ( 61, eflist.Count );
 				}
 			}
 		}
@@ -695,7 +695,7 @@ public class CharaDataSet
 		if ( bitJob == 0 ) { bitJob = 1; }
 		if( (bitJob & it.equipLimit.exclusive) == 0 ) { return ( 1 ); } // 職業不可
 		if( this.gender != it.equipLimit.gender && it.equipLimit.gender != -1 ) { return ( 2 ); } // 性別制限
-		if( this.level >= it.equipLimit.level && it.equipLimit.level != 0 ) { return ( 3 ); } // レベル制限
+		if( this.level < it.equipLimit.level && it.equipLimit.level != 0 ) { return ( 3 ); } // レベル制限
 		return ( 0 );
 	}
 
@@ -703,12 +703,12 @@ public class CharaDataSet
 	{
 		try {
 			ItemDataSet eitem;
-			if ( (eitem = this.itdat.Find ( (ItemDataSet a) => { return a.id == this.equip[(int)ei].id; } ) ) != null ) // 装備データから該当items要素を探して装備状態を解除する
+			if ( (eitem = this.uidat.Find ( (ItemDataSet a) => { return a.id == this.equip[(int)ei].id; } ) ) != null ) // 装備データから該当items要素を探して装備状態を解除する
 			{
 				eitem.hangar = -1;
 				eitem.count[1] = 1;
 			}
-			EquipIndex wei = (EquipIndex)(Enum.Parse(typeof(EquipIndex), it.equipment ));
+			EquipIndex wei = Enum.IsDefined(typeof(EquipIndex), it.equipment )? (EquipIndex)(Enum.Parse(typeof(EquipIndex), it.equipment )) : ei;
 			this.equip [(int)wei].SetEquip ( it );
 			it.hangar = this.id;
 			it.count [1] = 0;
@@ -808,7 +808,7 @@ public class CharaDataSet
 
 	public int CheckNextLevel( int playLv )
 	{
-		return ( (int)Mathf.Pow ( (float)this.level, 3f ) * this.coeff_Lv < this.exp ) ? (int)Mathf.Pow ( (float)this.level, 3f ) * this.coeff_Lv - this.exp : 0;
+		return ( (int)Mathf.Pow ( (float)this.level, 3f ) * this.coeff_Lv > this.exp ) ? (int)Mathf.Pow ( (float)this.level, 3f ) * this.coeff_Lv - this.exp : 0;
 	}
 
 	public int LevelUp()
@@ -830,7 +830,7 @@ public class CharaDataSet
     }
     public int ResistLevel ( int no )
     {
-        return ( no < this.resist.Count? this.CheckStatusLevel( this.resist[no] ) : -1 );
+        return ( no < this.resist.Count? this.CheckStatusLevel( no ) : -1 );
 	}
     public int RaidLevel ( int no )
     {

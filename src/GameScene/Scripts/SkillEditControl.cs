@@ -260,6 +260,10 @@ public class SkillEditControl :ComponentsControlBase,IDrawUpdateHandler,IPointer
 							m_SkillWidePanels [i].SetActive (false);
 						}
 					}
+				} else {
+					foreach (GameObject panel in m_SkillWidePanels) {
+						panel.SetActive (false);
+					}
 				}
 
 			LevelText.Set (addLevel,maxLevel);

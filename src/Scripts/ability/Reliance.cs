@@ -29,7 +29,7 @@ public class Reliance {
 	//! 次のLvまでの値取得
 	public int CheckNextLevel()
 	{	//Lv*Lv*Lv 200*200*200=8000000
-		return (int)UnityEngine.Mathf.Pow(level,3)*50 < exp ? (int)UnityEngine.Mathf.Pow(level,3)*50-exp : 0;
+		return (int)UnityEngine.Mathf.Pow(level,3)*50 > exp ? (int)UnityEngine.Mathf.Pow(level,3)*50-exp : 0;
 	}
 	//! Lv上げ
 	public int LevelUp()

@@ -28,7 +28,7 @@ public class Palette		// スキルパレット
     }
 
     public Palette(Palette dat){
-		skills = new List<SkillList>(dat.skills);
+		skills = CloneObj.CloneObject( dat.skills );
 		foreach( SkillList sl in skills ){
 			if( sl.id > -1 && sl.skillData == null ) {
 				sl.skillData = sdat.Find( a => a.id == sl.id );

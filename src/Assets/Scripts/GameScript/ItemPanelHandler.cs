@@ -329,7 +329,10 @@ public class ItemPanelHandler : ComponentsControlBase, IDrawUpdateHandler {
 			if(coreDrugExpander.GetDropGameObject(deletePanel,ev)!=null && enableItemDrop){
 				var dk=ev.selectTarget.GetComponent<itemCView>();
 				print("delete item= "+dk);
-				gameDatas.Instance.userData.userItem.Remove(dk.itemData);
+				dk.itemData.count[1]=0;
+				if(dk.itemData.count[2]==0){
+					gameDatas.Instance.userData.userItem.Remove(dk.itemData);
+				}
 				OnDrawUpdate();
 			}else
 			if(coreDrugExpander.GetDropGameObject(testDrop,ev)!=null && enableItemExchange){
@@ -338,7 +341,7 @@ public class ItemPanelHandler : ComponentsControlBase, IDrawUpdateHandler {
 					var ckb=p.GetComponent<midStatusControl>();
 					var dk=ev.selectTarget.GetComponent<itemCView>();
 					var id=dk.itemData;
-					if(id!=null){
+					if(id!=null && ckb.selectChar!=null){
 						int eo=int.Parse(ev.selectTargetDrop.name.Replace("equp",string.Empty));
 						print(ckb.selectChar.CheckAddEquip(eo,id));
 						if(ckb.selectChar.CheckAddEquip(eo,id)==0){

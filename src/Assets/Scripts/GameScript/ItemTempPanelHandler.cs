@@ -99,7 +99,7 @@ public class ItemTempPanelHandler : ComponentsControlBase, IDrawUpdateHandler {
 		if(ch.gender!=it.equipLimit.gender && it.equipLimit.gender!=-1){
 			return false;
 		}
-		if(ch.level>=it.equipLimit.level && it.equipLimit.level!=0){
+		if(ch.level<it.equipLimit.level && it.equipLimit.level!=0){
 			return false;
 		}
 		return true;
@@ -165,7 +165,7 @@ public class ItemTempPanelHandler : ComponentsControlBase, IDrawUpdateHandler {
 	public bool SetItemMove(ItemDataSet it){
 		var bi=gameDatas.Instance.userData.userItem;
 		ItemDataSet sk=bi.Find(a=>a.id==it.id);
-		if(sk!=null){
+		if(sk!=null && it.type==1){
 			Debug.Log("itm= " + sk.name);
 			sk.count[1]+=it.count[1];
 			if(sk.count[1]>999){

@@ -149,7 +149,7 @@ public class ItembakPanelHandler : ComponentsControlBase, IDrawUpdateHandler {
 		if(ch.gender!=it.equipLimit.gender && it.equipLimit.gender!=-1){
 			return false;
 		}
-		if(ch.level>=it.equipLimit.level && it.equipLimit.level!=0){
+		if(ch.level<it.equipLimit.level && it.equipLimit.level!=0){
 			return false;
 		}
 		return true;
@@ -212,7 +212,10 @@ public class ItembakPanelHandler : ComponentsControlBase, IDrawUpdateHandler {
 		if(coreDrugExpander.GetDropGameObject(deletePanel,ev)!=null && enableItemDrop){
 			var dk=ev.selectTarget.GetComponent<itemCView>();
 			print("delete item= "+dk);
-			gameDatas.Instance.userData.userItem.Remove(dk.itemData);
+			dk.itemData.count[2]=0;
+			if(dk.itemData.count[1]==0){
+				gameDatas.Instance.userData.userItem.Remove(dk.itemData);
+			}
 			OnDrawUpdate();
 		}else
 		if(coreDrugExpander.GetDropGameObject(stockDrop,ev)!=null){

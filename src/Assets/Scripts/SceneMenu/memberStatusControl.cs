@@ -878,7 +878,7 @@ public class memberStatusControl : memberStatusViewControl, IDrawUpdateHandler, 
 					HideStatus();
 				}
 				else if(viewMode == 1) {
-		        	enableExchange = false;
+		        	isExchange = false;
 		        	onModeChange(0);
 				}
 		    }

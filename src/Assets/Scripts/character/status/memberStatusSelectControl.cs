@@ -94,7 +94,7 @@ public class memberStatusSelectControl : MonoBehaviour
 	public void SetSelect(int cn){
 
 	
-		if (selectId != cn) {
+		if (selectId != cn && gameDatas.Instance.userData.PlayerPartyData.member[cn] != -1) {
 
 			selectId = cn;
 			PlayerPartyDataSet ps= gameDatas.Instance.userData.PlayerPartyData;
@@ -119,7 +119,7 @@ public class memberStatusSelectControl : MonoBehaviour
 						StatusTarget.Hide ();
 					}
 				} else {
-					if (StatusTarget.isShow){
+					if (StatusTarget.isShow && gameDatas.Instance.userData.PlayerPartyData.member[sel] != -1){
 						PlayerPartyDataSet ps= gameDatas.Instance.userData.PlayerPartyData;
 						StatusTarget.Show (gameDatas.Instance.userData.CharaData [ps.member [sel]]);
 					}

@@ -199,7 +199,7 @@ public class shopControl : MonoBehaviour {
 
 	public void addUserItems( List<ItemDataSet> its, ItemDataSet it ){
 		ItemDataSet oitem = its.FirstOrDefault(eitems => eitems.id == it.id);
-		if (oitem != null) {
+		if (oitem != null && it.type == 1) {
 			oitem.count [1] += it.count [1];
 			if (oitem.count [1] > 999) {
 				oitem.count [1] = 999;
@@ -261,6 +261,7 @@ public class shopControl : MonoBehaviour {
 		{
 			float pageConsist = Mathf.Floor (vItems.Count / 12);
 			if (vItems.Count % 12 == 0) {pageConsist--;}
+			if (pageConsist < 0) {pageConsist = 0;}
 			return (double)pageConsist;
 		}
 	}
