@@ -72,6 +72,14 @@ public class FlowTests
 		Assert.Equal(-1, Save.debug);
 		Assert.Equal("avg", Host.Scene);
 		Assert.Equal("event1", gameDatas.Instance.avgDataUser.filename);
+
+		// a node the graph does not hold: the flow stops there
+		Save.debug = 99;
+		new GameObject("RootManager").AddComponent<RootManager>().mode = 99;
+		Host.Run(100);
+		Assert.Equal(99, Save.id);
+		Assert.Equal("RootManagerStart", Host.Scene);
+		Assert.DoesNotContain(Host.Log, l => l.StartsWith("Exception"));
 	}
 
 	[Fact]

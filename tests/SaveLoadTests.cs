@@ -187,6 +187,18 @@ public class SaveLoadTests
 		Assert.Equal("クイックロードしますか?", Text(dc));
 		Answer(dc, true);
 		Assert.Equal(77, gameDatas.Instance.userData.GameData.gold);
+
+		// the autosave button on page 1 loads slot 0
+		Host.Run(100);
+		gameDatas.Instance.userData.GameData.gold = 5;
+		s = Screen(out dc);
+		s.OnLoadShow(Ev());
+		Host.Run(30);
+		s.OnPageMove(1);
+		Assert.Equal("No.000", Txt(Slot(s, 0), "m_numberText"));
+		Click(Slot(s, 0));
+		Answer(dc, true);
+		Assert.Equal(77, gameDatas.Instance.userData.GameData.gold);
 		NoException();
 	}
 
@@ -227,8 +239,9 @@ public class SaveLoadTests
 		Assert.True(File.Exists(SaveFile(0)));
 		Assert.NotNull(gd.savedataList[0]);
 
-		// no question when the option is off
+		// no question when the option is off; a full screen of another size
 		File.Delete(SaveFile(0));
+		UnityEngine.Screen.SetResolution(1024, 768, true, 60);
 		gd.optoinData.defaultOption.quickSaveDialog = false;
 		s.OnQuickSave(Ev());
 		Host.Run(3);
@@ -334,6 +347,13 @@ public class SaveLoadTests
 		Host.KeyUp(KeyCode.Escape);
 		Host.Step();
 		Assert.False(dc.isShow);
+		// Escape while a dialog is still opening closes it
+		dc.QueueDialog("確認", x => b = x, dialogControl.Mode.YesNo);
+		Host.Run(5);
+		Host.KeyUp(KeyCode.Escape);
+		Host.Run(20);
+		Assert.False(dc.isShow);
+		Assert.DoesNotContain(Host.Log, l => l.StartsWith("Error"));
 		dc.quitDialog();
 		Answer(dc, true);
 		Assert.True(Host.QuitRequested);

@@ -45,7 +45,7 @@ public class StoryTests
 	}
 
 	// the story scene: avgPlayer with its stages, camera and UI at the paths the scripts look up
-	static AvgDataControl Scene()
+	static AvgDataControl Scene(int sprites = 10)
 	{
 		new GameObject("SoundManager").AddComponent<SoundManager5>();
 		var root = new GameObject("avgPlayer");
@@ -60,6 +60,7 @@ public class StoryTests
 		for (int i = 0; i < 10; i++) {
 			Add<SpriteRenderer>("BackStageHandler/BgSprite" + i);
 			Add<AvgMoveHandler>("BackStageHandler/BgSprite" + i);
+			if (i >= sprites) continue;
 			Add<SpriteRenderer>("CharsStageHandler/Sprite" + i);
 			Add<SpriteBillboard>("CharsStageHandler/Sprite" + i);
 			Add<AvgMoveHandler>("CharsStageHandler/Sprite" + i);
@@ -205,6 +206,41 @@ public class StoryTests
 		Assert.Contains("bgm01", ReadLog.bgmLog);
 		NoExceptions();
 		}
+
+	// J10: an empty image entry, a stage with a character slot missing, a punch for its move time
+	[Fact]
+	public void EmptyImageEntriesMissingSlotsAndAPunch()
+	{
+		World.Reset();
+		var c = Cut("", "0");
+		c.bgimage.Add(null);
+		var chara = new avgViewImageData();
+		chara.id = 2;
+		chara.image = "chara/alice";
+		chara.enable = true;
+		var punch = new avgViewImageMoveData();
+		punch.moveTime = 0.4f;
+		punch.moveMode = (int)AvgMoveHandler.typeString.punch;
+		punch.transform.position = new Vector3Serializer(0, 1, 0);
+		chara.moveData.Add(punch);
+		c.mainimage.Add(chara);
+		Write("story", c, Cut("", "1"));
+		User.filename = "story";
+		var p = Scene(9);
+		Wait(p);
+		var sprite = p.CharsStage.Sprites[2].transform;
+		float most = 0;
+		for (int i = 0; i < 25; i++) {
+			Host.Step();
+			most = System.Math.Max(most, System.Math.Abs(sprite.localPosition.y));
+		}
+		Assert.True(most > 0.1f);
+		Assert.Equal(0f, sprite.localPosition.y);
+		Click(p);
+		Wait(p);
+		Assert.Equal("1", Text(p));
+		NoExceptions();
+	}
 
 	// J11
 	[Fact]

@@ -37,10 +37,12 @@ public class binaryDataSaveLoad  {
                 if(ta!=null)
                 {
                     Debug.Log ("LoadFromBundleToBinary.FileName= "  + f);
-                    return ta.bytes;
+                    byte[] datas = ta.bytes;
+                    ab.Unload(true);
+                    return datas;
                 }
+                ab.Unload(true);
             }
-            ab.Unload(true);
         } 
         Debug.Log("LoadFromBundleToBinary.NotFileName= "  + f);
         return null;
@@ -75,10 +77,11 @@ public class binaryDataSaveLoad  {
                 if(data!=null)
                 {
                     Debug.Log ("LoadFromBundleToType.FileName= "  + f);
+                    ab.Unload(false);
                     return data;
                 }
+                ab.Unload(false);
             }
-            ab.Unload(false);
         } 
         Debug.Log("LoadFromBundleToType.NotFileName= "  + f);
         return default(T);

@@ -409,7 +409,7 @@ public class binaryLoad  {
             break;
         }
         
-        return JsonMapper.ToObject<List<T>>(wh);
+        return wh != null ? JsonMapper.ToObject<List<T>>(wh) : null;
     }
     
     public static Sprite loadPng2Sprite( string path ,float pw,float ph,LoadType md)

@@ -196,7 +196,7 @@ public class dialogControl : ComponentsControlBase
 		base.GetComponent<Canvas>().pixelPerfect = true;
 		ShowEndInit ();
 
-		if (execQueue.mode == dialogControl.Mode.Info) {
+		if (execQueue != null && execQueue.mode == dialogControl.Mode.Info) {
 			StartCoroutine (infoCallback());
 		}
 

@@ -65,7 +65,7 @@ namespace AvgSystem {
                 }
             }
             for( int i = 0; i < ls.Count; i++ ) {
-                if( !ls[i] ) {
+                if( !ls[i] && m_Sprites[i] != null ) {
                     m_Sprites[i].spriteRenderer.sprite = null;
                     m_Sprites[i].spriteRenderer.enabled = false;
                 }
@@ -91,7 +91,7 @@ namespace AvgSystem {
                 }
             }
             for( int i = 0; i < ls.Count; i++ ) {
-                if( !ls[i] ) {
+                if( !ls[i] && m_subSprites[i] != null ) {
                     m_subSprites[i].spriteRenderer.sprite = null;
                     m_subSprites[i].spriteRenderer.enabled = false;
                 }
@@ -102,7 +102,9 @@ namespace AvgSystem {
             for( int i = 0; i < 10; i++ ) {
                 avgViewImageData add = new avgViewImageData();
                 imageData.Add( add );
-                add.transform = new TransformSerializer( m_Sprites[i].transform );
+                if( m_Sprites[i] != null ) {
+                    add.transform = new TransformSerializer( m_Sprites[i].transform );
+                }
             }
             return imageData;
         }
@@ -111,7 +113,9 @@ namespace AvgSystem {
             for( int i = 0; i < 10; i++ ) {
                 avgViewImageData add = new avgViewImageData();
                 imageData.Add( add );
-                add.transform = new TransformSerializer( m_subSprites[i].transform );
+                if( m_subSprites[i] != null ) {
+                    add.transform = new TransformSerializer( m_subSprites[i].transform );
+                }
             }
             return imageData;
         }

@@ -33,8 +33,8 @@ public class SaveLoadControl : ComponentsControlBase ,IPointerClickHandler{
 	//押下した対象セーブ番号
 	private int m_saveNumber{
 		get {
-			if(m_targetNumber == -1){
-				return -1;
+			if(m_targetNumber <= 0){
+				return m_targetNumber;
 			}
 			return (gameDatas.Instance.systemData.currentUserPage * 10) + m_targetNumber;
 		}
@@ -131,6 +131,7 @@ public class SaveLoadControl : ComponentsControlBase ,IPointerClickHandler{
 		}
 		
 		//セーブボタンの最初のボタンはオートセーブが出力される
+		pageButtons[0].SetActive(true);
 		if(prev[0] != null){
 			pageButtons[0].GetComponent<saveloadButtonControl>().DataDraw(0, prev[0], false);
 		}else{
@@ -243,7 +244,7 @@ public class SaveLoadControl : ComponentsControlBase ,IPointerClickHandler{
 		var num = 0;
 		for(int h = 0 ; h < 90 ; h++){
 			for(int w = 0 ; w < 160 ; w++){
-				cd[num] = bd[(h*1280*8) + (w * 8)];
+				cd[num] = bd[(h*Screen.height/90)*Screen.width + (w*Screen.width/160)];
 				num++;
 			}
 		}

@@ -25,6 +25,7 @@ public class saveloadButtonControl : MonoBehaviour {
 		m_goldText.text = d.datas.valueText[3] + " G";
 		m_playTimeText.text = string.Format("{0}:{1:00}:{2:00}", (int)t.TotalHours, t.Minutes, t.Seconds);
 		m_dateText.text = d.datas.saveTime;
+		binaryLoad.DestroyImage(m_snapImage);
 		m_snapImage.sprite = null;
 		if(d.image != null){
 			var tex = new Texture2D(160, 90);
@@ -42,6 +43,7 @@ public class saveloadButtonControl : MonoBehaviour {
 		m_goldText.text = string.Empty;
 		m_playTimeText.text = string.Empty;
 		m_dateText.text = string.Empty;
+		binaryLoad.DestroyImage(m_snapImage);
 		m_snapImage.sprite = null;
 		m_newMark.SetActive(false);
 		DeleteButton.gameObject.SetActive(false);

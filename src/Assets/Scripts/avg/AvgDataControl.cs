@@ -573,7 +573,7 @@ namespace AvgSystem
 			stageStatus = StageStatus.setViewDataExec;
 			if (stage != null){
 				for(int a=0;a < stage.bgimage.Count;a++){
-					if (stage.bgimage[a].image.IndexOf(options.savedImageDir) != -1){
+					if (stage.bgimage[a] != null && stage.bgimage[a].image.IndexOf(options.savedImageDir) != -1){
 						systemData.SetImageLog	(Path.GetFileNameWithoutExtension(stage.bgimage[a].image));
 					}
 				}
@@ -693,7 +693,9 @@ namespace AvgSystem
 				BackStage.bgSprites[i].stopTween();
 			}
 			for (int i = 0;i < CharsStage.Sprites.Length;i++){
-				CharsStage.Sprites[i].stopTween();
+				if (CharsStage.Sprites[i] != null){
+					CharsStage.Sprites[i].stopTween();
+				}
 			}
 			MainCamera.moveControl.stopTween();
 			onCutsEnd();

@@ -395,7 +395,7 @@ namespace RootManagers {
 			Debug.Log ("RootManager.Start --> " + m_rmsav.id);
 			
 			Node n = m_nodedatas.findNodes(m_rmsav.id);
-			RootManagerDataNode d = n.data;
+			RootManagerDataNode d = n != null ? n.data : null;
 			
 			if (m_CanvasImage != null) {
 				m_CanvasImage.gameObject.SetActive(false);

@@ -449,11 +449,11 @@ namespace AvgSystem
 					break;
 				case typeString.punch:
 					{
-						this.transform.DOPunchPosition(d.transform.position.toVector3(), 36000.0f, 10, 1.0f, false)
+						this.transform.DOPunchPosition(d.transform.position.toVector3(), d.moveTime, 10, 1.0f, false)
 							.SetDelay(d.moveDelay);
-						this.transform.DOPunchRotation(d.transform.rotation.toVector3(), 36000.0f, 10, 1.0f)
+						this.transform.DOPunchRotation(d.transform.rotation.toVector3(), d.moveTime, 10, 1.0f)
 							.SetDelay(d.moveDelay);
-						this.transform.DOPunchScale(d.transform.scale.toVector3(), 36000.0f, 10, 1.0f)
+						this.transform.DOPunchScale(d.transform.scale.toVector3(), d.moveTime, 10, 1.0f)
 							.SetDelay(d.moveDelay);
 					}
 					break;
@@ -539,9 +539,9 @@ namespace AvgSystem
 					break;
 				case typeString.punch:
 					{
-						this.transform.DOPunchPosition(d.transform.position.toVector3(), 36000.0f, 10, 1.0f, false)
+						this.transform.DOPunchPosition(d.transform.position.toVector3(), d.moveTime, 10, 1.0f, false)
 							.SetDelay(d.moveDelay);
-						this.transform.DOPunchRotation(d.transform.rotation.toVector3(), 36000.0f, 10, 1.0f)
+						this.transform.DOPunchRotation(d.transform.rotation.toVector3(), d.moveTime, 10, 1.0f)
 							.SetDelay(d.moveDelay);
 					}
 					break;
