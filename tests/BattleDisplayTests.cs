@@ -321,6 +321,53 @@ public class BattleDisplayTests
 	}
 
 	[Fact]
+	public void APartyDisplayStartedOverAWaitingOneStillShowsAndFellsWithTheKnockoutVoice()
+	{
+		Scene(1);
+		Host.RunUntil(() => Bc.cmdInputPlayerSwitch == 2, 100);
+		Strike(0, 1, 0);
+		Bc.damageList.member.Clear();
+		Bc.damageList.member.AddRange(Mm.createDamageList(0, 1, 1, 0, 1, 0, false, false, false).member);
+		Ud.CharaData[0].status.hp.now = 10;
+		var hp = Ud.CharaData.Select(c => c.status.hp.now - 10).ToArray();
+		// a display started again while the first still waits for the attacker's panel
+		var pc = Find<PlayerController>("PlayerController");
+		pc.onAllDamage();
+		Host.Step();
+		Shown(pc.onAllDamage);
+		Assert.Equal(hp, Ud.CharaData.Select(c => c.status.hp.now));
+		// アレン, felled, says his knockout line
+		var voice = ")= voice/" + Find<MemberController>("P00").charVoiceList[1];
+		Assert.Contains(Host.Log, l => l.StartsWith("Play(") && l.EndsWith(voice));
+	}
+
+	[Fact]
+	public void TheLimitBreakGlowAndPlatesMadeWithoutACameraEnd()
+	{
+		Scene(0);
+		Host.RunUntil(() => Bc.cmdInputPlayerSwitch == 2, 100);
+		var m00 = GameObject.Find("G0/M00");
+		var uc = m00.GetComponent<unitController>();
+		Assert.True(Host.RunUntil(() => uc.existence, 300));
+		// the monsters' limit break: their units glow while it lasts, then are shown as before
+		Bc.monsterParty.limitBreak.breakCounter = 1;
+		Host.Run(10);
+		Bc.monsterParty.limitBreak.breakCounter = 0;
+		Host.Run(2);
+		Assert.NotNull(GameObject.Find("G0/M00"));
+		Assert.Equal(Color.white, m00.GetComponent<SpriteRenderer>().color);
+		// a critical hit's plate and number made while no camera is on wait for one, then go by themselves
+		var cam = Camera.main;
+		cam.enabled = false;
+		uc.onDamage(1, 10, false, true, false, false, 1);
+		Host.Run(100);
+		Assert.Equal(2, Count<DamageBillboard>() + Count<PanelBillboard>());
+		cam.enabled = true;
+		Host.Run(300);
+		Assert.Equal(0, Count<DamageBillboard>() + Count<PanelBillboard>());
+	}
+
+	[Fact]
 	public void AGroupIsChosenByMouseWithItsInfoAndBars()
 	{
 		Scene(1);
@@ -340,6 +387,8 @@ public class BattleDisplayTests
 		gob.debuff.SetBuff("DE001", 20, 2);
 		info.onShowWindow();
 		Assert.True(info.GetComponent<Canvas>().enabled);
+		g[1].OnMouseEnter();
+		Assert.Same(g[1].dMat, slime.material);
 		Func<string, GameObject> part = path => info.main.transform.Find(path).gameObject;
 		Assert.Equal("ゴブリン", part("G0info/name").GetComponent<Text>().text);
 		Assert.Equal("×2", part("G0info/count").GetComponent<Text>().text);

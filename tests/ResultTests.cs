@@ -80,10 +80,10 @@ public class ResultTests
 		string[] shown = { rd.round.ToString(), "2", rd.maxDamage.damage.ToString(), rd.evaluation.ToString() };
 		Assert.Equal(shown, new[] { "Round", "Destroy", "MaxDamage", "Evaluation" }.Select(n => br.transform.Find("ResultText/" + n + "-Text").GetComponent<Text>().text));
 		Assert.All(br.evaluate, i => Assert.True(i.enabled));
-		// 2 rounds over the target 0: 2 points (5 if the round were left 0); with kills 2 (all that appeared), max damage 1, total 8: 13
+		// 2 rounds over the target 0: 2 points (5 if the round were left 0); with kills 2 (all that appeared), max damage 1 x 2, total 8 x 2: 22
 		Assert.Equal(2, rd.CalcRound(0));
-		Assert.Equal(13, rd.evaluation);
-		Assert.Equal("C", World.Get<string>(br, "evalChr"));
+		Assert.Equal(22, rd.evaluation);
+		Assert.Equal("B", World.Get<string>(br, "evalChr"));
 
 		// EXP 95 + 20 / 3 members: Lv 2 (at 100); trust 49 + 1: rank 2 (at 50); the others EXP 6, trust 1
 		var rm = br.resultMembers.Member;
@@ -103,6 +103,9 @@ public class ResultTests
 		Assert.Same(br.dropItems.Single(), loot.items.Single());
 		Assert.Equal("回復薬", loot.items[0].name);
 		Assert.Equal(2, loot.items[0].count[1]);
+		// the result set again on the same screen (the next battle's) holds only its own drops
+		br.SetMembers();
+		Assert.Single(br.dropItems);
 		br.openDialog();
 		Host.Run(5);
 		Assert.Equal("戦利品をすべて破棄しますか？", SaveLoadTests.Text(dc));
@@ -114,6 +117,30 @@ public class ResultTests
 		Assert.True(Host.RunUntil(() => br.viewEnd, 200));
 		Host.Run(2);
 		Assert.Equal(Vector3.one, rm[0].HeartImage.transform.localScale);
+		Assert.DoesNotContain(Host.Log, l => l.StartsWith("Exception"));
+	}
+
+	[Fact]
+	public void AResultAfterThePartyFellShowsOneOfItNotTheReserve()
+	{
+		World.Reset();
+		BattleScene.Build(0);
+		Assert.True(BattleTests.Fight(2000));
+		MenuScene.Build();
+		// the party's three down, a fourth member (a copy of アレン) in reserve
+		var reserve = CloneObj.CloneObject(Ud.CharaData[0]);
+		reserve.id = 3;
+		Ud.CharaData.Add(reserve);
+		Ud.PlayerPartyData.member[6] = 3;
+		for (int p = 0; p < 3; p++)
+			Ud.CharaData[p].status.hp.now = 0;
+		var br = Screen();
+		Host.Run(2);
+		br.SetMembers();
+		br.onShow();
+		Assert.True(Host.RunUntil(() => br.resultEndButton.interactable, 2000));
+		// the voice of one of the three (its first line, as some member is down)
+		Assert.Contains(Host.Log, l => l.StartsWith("Play(") && br.member.Take(3).Any(m => l.EndsWith(")= voice/" + m.charVoiceList[0])));
 		Assert.DoesNotContain(Host.Log, l => l.StartsWith("Exception"));
 	}
 
@@ -140,11 +167,11 @@ public class ResultTests
 		Assert.Equal("SABCDEE", string.Concat(new[] { 8, 5, 3, 2, 1, 0, 4 }.Select(v => rd.getRank(0, v))));
 		Assert.Equal("SABE", string.Concat(new[] { 4, 2, 0, 1 }.Select(v => rd.getRank(1, v))));
 
-		// the best of each part is 8 + 4 + 8 + 8 = 28: "AA" (SS/S need 32 and more); the worst "E"
+		// the damage parts, each the mean of two, count twice: the best is 8 + 4 + 8 x 2 + 8 x 2 = 44 "SS"; the worst "E"
 		rd = new ResultData { round = 0, deathMobs = 1, maxTotal = 100, totalDamage = 100 };
 		rd.SetMaxDamag(100, 0);
-		Assert.Equal("AA", rd.CalcEval(1, 0, 100, 100));
-		Assert.Equal(28, rd.evaluation);
+		Assert.Equal("SS", rd.CalcEval(1, 0, 100, 100));
+		Assert.Equal(44, rd.evaluation);
 		rd = new ResultData { round = 9, lostSP = 12 };
 		Assert.Equal("E", rd.CalcEval(0, 1, 100, 100));
 		Assert.Equal(0, rd.evaluation);

@@ -357,7 +357,7 @@ public class MemberController : MonoBehaviour
     //HP・MP切れ時コール
     private void onDead()
     {
-        sounds.PlaySound("dead", "voice/" + charVoiceList[UnityEngine.Random.Range(2, 4)], 0);
+        sounds.PlaySound("dead", "voice/" + charVoiceList[1], 0);
 
         pCon.deadlyFlag = false;
     }

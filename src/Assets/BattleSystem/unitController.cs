@@ -156,7 +156,7 @@ namespace BattleSystem {
 
                 Debug.Log("//リミットブレイク終了" + "[" + G + "組" + M + "番]");
 
-                tweenStop(gameObject);
+                tweenStop();
                 limitBreak = false;
             }
         }

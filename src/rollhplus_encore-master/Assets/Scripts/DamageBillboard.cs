@@ -46,11 +46,12 @@ namespace BattleSystem
             pc = GameObject.Find("PlayerController").GetComponent<PlayerController>();
         }
         
-        void Start()
+        IEnumerator Start()
         {
             while (targetCamera == null)
             {
                 targetCamera = Camera.main;
+                yield return null;
             }
             _cameraTransform = targetCamera.transform;
             _transform = transform;

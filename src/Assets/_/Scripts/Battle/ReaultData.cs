@@ -187,7 +187,8 @@ namespace BattleSystem
         {
             string r = string.Empty;
 
-            evaluation = CalcRound(target) + CalMob(start) + CalMaxDM(avgHP, maxHP) + CalTolDM(avgHP);
+            //ダメージ評価は2項目の平均なので2倍（満点44）
+            evaluation = CalcRound(target) + CalMob(start) + CalMaxDM(avgHP, maxHP) * 2 + CalTolDM(avgHP) * 2;
 
             if (evaluation >= 38 ) r = "SS";
             if (evaluation >= 32 && evaluation <= 37) r = "S";

@@ -231,6 +231,7 @@ namespace BattleSystem
             }
 
             List<TBoxItem> gi = mobCon.monsterParty.GetItem(mobCon.MonsterData);
+            dropItems.Clear();
             for (var i = 0; i < gi.Count; i++)
             {
                 ItemDataSet equi = new ItemDataSet(gameDatas.loadDataSetDynamic<ItemDataSet>()[gi[i].id]);
@@ -291,7 +292,7 @@ namespace BattleSystem
             int trys = 0;
             while (true)
             {
-                int r = Random.Range(0, 7);
+                int r = Random.Range(0, 6);
                 if (mm.pl.member[r] == -1)
                 {
                     continue;
@@ -303,6 +304,7 @@ namespace BattleSystem
                 }
                 if (trys > 100)
                 {
+                    ch = r;
                     break;
                 }
                 trys++;

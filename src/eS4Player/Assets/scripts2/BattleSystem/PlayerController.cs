@@ -248,7 +248,7 @@ namespace BattleSystem
             itemCheck();
             delayAttack = false;
             mm.onlySound = true;
-            if (DamageCoroutine != null) StopCoroutine(DamageCoroutine);
+            if (DamageCoroutine != null) { StopCoroutine(DamageCoroutine); isRunning = false; }
             mm.attackCount = 0;
             mm.clickSkip = false;
             Coroutine PAMP = StartCoroutine(onPlayerAttackMiniPanel());
@@ -305,7 +305,7 @@ namespace BattleSystem
         {
             itemCheck();
             delayAttack = true;
-            if (DamageCoroutine != null) StopCoroutine(DamageCoroutine);
+            if (DamageCoroutine != null) { StopCoroutine(DamageCoroutine); isRunning = false; }
             mm.attackCount = 0;
             mm.clickSkip = false;
             Coroutine PAMP = StartCoroutine(onPlayerAttackMiniPanel());

@@ -37,11 +37,12 @@ public class PanelBillboard : MonoBehaviour
 
 		}
 
-       void Start()
+       IEnumerator Start()
         {
             while (targetCamera == null)
             {
                 targetCamera = Camera.main;
+                yield return 0;
             }
 
             _cameraTransform = targetCamera.transform; //カメラトランスフォーム
