@@ -69,6 +69,7 @@ public class ItemTests
 		Assert.Contains("10", Host.Log);
 		Assert.Equal("", User.CharaData[0].equip[2].id);
 		MenuScene.Drag(Cell(bag, 1), st.Find("equp0").gameObject);
+		Assert.Equal(new Vector2(60f, 300f), Cell(bag, 1).GetComponent<RectTransform>().anchoredPosition);
 		Assert.Equal(new[] { 0, 0 }, new[] { sword.count[1], sword.hangar });
 		Assert.Same(sword, st.Find("equp0").GetComponent<itemCView>().itemData);
 		Assert.Equal(21, st.Find("dataPanel/Pow").GetComponent<valueStaControl>().value1);
@@ -107,6 +108,19 @@ public class ItemTests
 		MenuScene.Drag(Cell(box, 0), box.deletePanel);
 		Assert.Equal(new[] { 3, 0 }, potion.count[1..]);
 		Assert.Contains(potion, User.userItem);
+
+		// a handle dragging another panel over a 1920x1080 screen
+		Screen.SetResolution(1920, 1080, false, 0);
+		var dragged = new GameObject("dragged").AddComponent<CanvasGroup>();
+		var handle = new GameObject("handle").AddComponent<Image>().gameObject.AddComponent<coreDrugExpander>();
+		World.Set(handle, "m_dragTarget", dragged.gameObject);
+		handle.enableDrag = true;
+		handle.OnBeginDrag(MenuScene.Pointer());
+		handle.OnDrag(new PointerEventData(EventSystem.current) { position = new Vector2(1600f, 900f) });
+		Assert.Equal(new Vector3(1600f, 900f, 0f), dragged.transform.position);
+		Assert.False(dragged.blocksRaycasts);
+		handle.OnEndDrag(MenuScene.Pointer());
+		Assert.True(dragged.blocksRaycasts);
 		Assert.DoesNotContain(Host.Log, l => l.StartsWith("Exception"));
 	}
 

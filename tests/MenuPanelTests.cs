@@ -112,6 +112,17 @@ public class MenuPanelTests
 		Assert.Equal(0f, r.anchoredPosition.x, 3);
 		Assert.True(es.enabled);
 		Assert.Equal(1, moved);
+		// a locked move stopped or replaced still unlocks
+		mv.ShowMode(0.5f, EasingUtil.EasingType.Sine);
+		Host.Run(5);
+		mv.StopMove();
+		Assert.True(es.enabled);
+		mv.HideMode(0.5f, EasingUtil.EasingType.Sine);
+		Host.Run(5);
+		mv.PlayToMove(() => moved++);
+		Host.Run(30);
+		Assert.True(es.enabled);
+		Assert.Equal(2, moved);
 
 		// PanelEasingPanel: 右から入って出る
 		var calls = new List<bool>();
@@ -133,6 +144,17 @@ public class MenuPanelTests
 		Host.Run(20);
 		Assert.Equal(310f, target.anchoredPosition.x);
 		Assert.Equal(new[] { true, false }, calls.ToArray());
+		// two panels at once: input comes back when the last one ends
+		var target2 = Rect("target2", 0f, 0f);
+		var panel2 = Panel<PanelEasingPanel>("panel2", calls, p => { p.targetObject0 = target2.gameObject; p.mode = PanelEasingBase.EasingMoveSide.Left; p.inTime = 0.2f; });
+		Host.Step();
+		panel.Show();
+		panel2.Show();
+		Host.Run(15);
+		Assert.Equal(new[] { true, false, true }, calls.ToArray());
+		Assert.False(es.enabled);
+		Host.Run(20);
+		Assert.True(es.enabled);
 
 		// PanelEasingScene: 3Dオブジェクトを左から
 		calls.Clear();
@@ -153,19 +175,30 @@ public class MenuPanelTests
 		var child = Rect("child", 0f, 0f);
 		child.SetParent(b);
 		var mb = b.gameObject.AddComponent<PanelEasingMoveBase>();
-		bool based = false;
+		int based = 0;
 		mb.SetInit(0.5f, EasingUtil.EasingType.Cubic, false);
 		mb.SetPosition(-50f, 0f);
 		mb.SetAlpha(0.5f, 0f, true);
-		mb.PlayToMove(() => based = true);
+		mb.PlayToMove(() => based++);
 		Host.Run(12);
 		Assert.InRange(b.anchoredPosition.x, -49f, -1f);
 		Assert.InRange(child.GetComponent<Image>().color.a, 0.1f, 0.9f);
 		Assert.False(es.enabled);
 		Host.Run(20);
-		Assert.True(based && es.enabled);
+		Assert.True(based == 1 && es.enabled);
 		Assert.Equal(-50f, b.anchoredPosition.x, 3);
 		Assert.Equal(0f, child.GetComponent<Image>().color.a, 3);
+		// played again, then a longer one: each callback once, input back when the last ends
+		var b2 = new GameObject("moveBase2").AddComponent<PanelEasingMoveBase>();
+		b2.SetInit(1f, EasingUtil.EasingType.Linear, false);
+		b2.SetPosition(10f, 0f);
+		mb.PlayToMove(() => based++);
+		b2.PlayToMove(null);
+		Host.Run(30);
+		Assert.Equal(2, based);
+		Assert.False(es.enabled);
+		Host.Run(30);
+		Assert.True(es.enabled);
 		NoException();
 	}
 
@@ -196,6 +229,11 @@ public class MenuPanelTests
 		Assert.Equal(315f, pan.transform.localEulerAngles.y, 2);
 		Host.Run(26);
 		Assert.InRange(pan.transform.localEulerAngles.y, 316f, 359f);
+		// on a 1920x1080 screen the corner is still the angle limit
+		Screen.SetResolution(1920, 1080, false, 0);
+		Host.MousePosition = new Vector3(1920f, 0f, 0f);
+		Host.Step();
+		Assert.Equal(new Vector3(30f, 30f, 0f), cam.transform.localEulerAngles);
 		NoException();
 	}
 }

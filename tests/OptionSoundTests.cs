@@ -278,6 +278,12 @@ public class OptionSoundTests
 		Assert.InRange(shown, 21, 79);
 		Host.Run(20);
 		Assert.StartsWith("80/100", text.text);
+		// the same target again while counting: the count ends at the target
+		v.SetAnimeted(20, 0.5f);
+		Host.Run(5);
+		v.SetAnimeted(20, 0.5f);
+		Host.Run(30);
+		Assert.StartsWith("20/100", text.text);
 
 		var bar = new GameObject("bar").AddComponent<valueBarControl>();
 		var fill = bar.gameObject.AddComponent<Image>();

@@ -387,5 +387,22 @@ public class SaveLoadTests
 		group.SetSelectedButtonGroup("b1");
 		Assert.True(bs[0].interactable);
 		Assert.False(bs[1].interactable);
+
+		// SetClick again replaces the click and keeps the right click (button and toggle)
+		bs[0].SetClick(e => clicks += 10);
+		Click(bs[0]);
+		Click(bs[0], PointerEventData.InputButton.Right);
+		Assert.Equal(11, clicks);
+		Assert.Equal(2, rights);
+		var tg = new GameObject("t").AddComponent<coreToggleExpander>();
+		tg.enableClick = true;
+		tg.SetRightClick(e => rights++);
+		tg.SetClick(e => clicks++);
+		tg.SetClick(e => clicks += 10);
+		tg.OnPointerClick(new PointerEventData(EventSystem.current));
+		tg.OnPointerClick(new PointerEventData(EventSystem.current) { button = PointerEventData.InputButton.Right });
+		Host.Run(3);
+		Assert.Equal(21, clicks);
+		Assert.Equal(3, rights);
 	}
 }

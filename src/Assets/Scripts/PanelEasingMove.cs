@@ -330,6 +330,10 @@ public class PanelEasingMove : ComponentsControlBase
         }
         stRect.toSet(GetComponent<RectTransform>());
         m_callBack.RemoveAllListeners();
+        if (m_lock)
+        {
+            m_callBack.AddListener(CoreSystem.coreButtonExpander.UnlockEventSystem);
+        }
         if (ca != null)
         {
             m_callBack.AddListener(ca);
@@ -359,6 +363,11 @@ public class PanelEasingMove : ComponentsControlBase
         if (playName != string.Empty) {
             StopCoroutine(playName);
             playName = string.Empty;
+            if (m_lock)
+            {
+                m_lock = false;
+                CoreSystem.coreButtonExpander.UnlockEventSystem();
+            }
         } 
     }
 
@@ -371,6 +380,7 @@ public class PanelEasingMove : ComponentsControlBase
         CoreSystem.coreButtonExpander.LockEventSystem(); 
 		SetSetup(t,0, et,false);
         PlayMove("toMove", CoreSystem.coreButtonExpander.UnlockEventSystem);
+        m_lock = true;
 	}
     public void HideMode()
     {
@@ -381,6 +391,7 @@ public class PanelEasingMove : ComponentsControlBase
         CoreSystem.coreButtonExpander.LockEventSystem();
         SetSetup(t,0, et, true);
         PlayMove("toMove", CoreSystem.coreButtonExpander.UnlockEventSystem);
+        m_lock = true;
     }
     public void MoveReset()
     {
@@ -469,8 +480,9 @@ public class PanelEasingMove : ComponentsControlBase
         {
             bkRect.toSet(GetComponent<RectTransform>());
         }
-        m_callBack.Invoke();
         playName = string.Empty;
+        m_lock = false;
+        m_callBack.Invoke();
         yield return 0;
     }
     protected IEnumerator byMove()
@@ -519,11 +531,13 @@ public class PanelEasingMove : ComponentsControlBase
         {
             bkRect.toSet(GetComponent<RectTransform>());
         }
-        m_callBack.Invoke();
         playName = string.Empty;
+        m_lock = false;
+        m_callBack.Invoke();
         yield return 0;
     }
 
     private UnityEvent m_callBack = new UnityEvent();
+    private bool m_lock = false;
 
 }

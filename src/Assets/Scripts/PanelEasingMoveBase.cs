@@ -127,13 +127,15 @@ public class PanelEasingMoveBase : MonoBehaviour {
         if (playName != string.Empty) {
             StopMove();
         } 
-        m_eventSystem = EventSystem.current;
+        if (MouveCount == 0)
+            m_eventSystem = EventSystem.current;
         if(m_eventSystem!=null)
             m_eventSystem.enabled = false;
         rectTransform.anchoredPosition = new Vector2(startPosition.x,startPosition.y);
         rectTransform.sizeDelta = new Vector2(startSize.x ,startSize.y);
         rectTransform.localEulerAngles = new Vector3(startRotation.x,startRotation.y,startRotation.z);
         rectTransform.localScale = new Vector3(startScale.x ,startScale.y,1f);
+        m_callBack.RemoveAllListeners();
         if (ca != null)
         {
             m_callBack.AddListener(ca);
@@ -168,7 +170,7 @@ public class PanelEasingMoveBase : MonoBehaviour {
         }
     }
     public static int MouveCount = 0;
-    EventSystem m_eventSystem;
+    static EventSystem m_eventSystem;
     List<float> m_alphab = new List<float>();
 	List<Image> m_childImages = new List<Image>();
 	public void backupData(){
@@ -178,8 +180,10 @@ public class PanelEasingMoveBase : MonoBehaviour {
 		startScale = new Vector2Serializer(rectTransform.localScale);
 		m_childImages.Clear ();
 		m_alphab.Clear ();
-		m_childImages.Add (GetComponent<Image>());
-		m_alphab.Add (GetComponent<Image>().color.a);
+		if (GetComponent<Image>() != null) {
+			m_childImages.Add (GetComponent<Image>());
+			m_alphab.Add (GetComponent<Image>().color.a);
+		}
 		foreach (Transform t in this.transform) {
 			var i = t.GetComponent<Image>();
 			if (i != null) {
@@ -252,8 +256,8 @@ public class PanelEasingMoveBase : MonoBehaviour {
 			}
             yield return 0;
 		}
-        m_callBack.Invoke();
         StopMoveExec();
+        m_callBack.Invoke();
         yield return 0;
     }
     protected IEnumerator byMove()
@@ -298,8 +302,8 @@ public class PanelEasingMoveBase : MonoBehaviour {
 			}
             yield return 0;
         }
-        m_callBack.Invoke();
         StopMoveExec();
+        m_callBack.Invoke();
         yield return 0;
     }
     private UnityEvent m_callBack = new UnityEvent();

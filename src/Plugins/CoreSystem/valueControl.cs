@@ -133,6 +133,8 @@ namespace CoreSystem {
 			}
 			
 			if(m_value1 == num) {
+				aniCount = 0;
+				drawValue();
 				return;
 			}
 			

@@ -38,6 +38,7 @@ namespace CoreSystem {
 				p2 = "-";
 			}
 
+			tval1 = System.Math.Abs(tval1);
 			tval2 = Mathf.Abs((int)tval2);
 			
 			if(m_TextTarget != null) {

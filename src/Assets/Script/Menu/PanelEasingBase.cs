@@ -238,6 +238,7 @@ public class PanelEasingBase : MonoBehaviour {
         {
             ExecStart(this.execMode);
             IsExecute = true;
+            PanelEasingCount++;
         }
 
         IsShow = true;
@@ -263,6 +264,7 @@ public class PanelEasingBase : MonoBehaviour {
         {
             ExecStart(this.execMode);
             IsExecute = true;
+            PanelEasingCount++;
         }
 
         IsShow = false;
@@ -417,6 +419,14 @@ public class PanelEasingBase : MonoBehaviour {
                     m_eventSystem.enabled = true;
                 }
             }
+        }
+    }
+
+    void OnDestroy()
+    {
+        if (IsExecute)
+        {
+            PanelEasingCount--;
         }
     }
 

@@ -18,8 +18,8 @@ public class SimpleCameraFlow : MonoBehaviour {
 		if(IsStarted) {
 			Vector3 mousePosition = Input.mousePosition;
 			float camRotX, camRotY;
-			camRotX = ((mousePosition.x - 640.0f ) / 640.0f ) * limitAngleW;
-			camRotY = -((mousePosition.y - 360.0f ) / 360.0f ) * limitAngleH;
+			camRotX = ((mousePosition.x - Screen.width * 0.5f ) / (Screen.width * 0.5f) ) * limitAngleW;
+			camRotY = -((mousePosition.y - Screen.height * 0.5f ) / (Screen.height * 0.5f) ) * limitAngleH;
 			transform.localEulerAngles = new Vector3(camRotY, camRotX, 0.0f);
 		}
 	}

@@ -51,7 +51,7 @@ public class coreToggleExpander : UIBehaviour, IPointerExitHandler, IPointerEnte
 	}
 	
 	public void SetClick(UnityEngine.Events.UnityAction<coreButtonEventData> ev)	{
-		m_OnRightClick.RemoveAllListeners();
+		m_OnClick.RemoveAllListeners();
 		m_OnClick.AddListener(ev);
 	}
 	

@@ -86,7 +86,7 @@ namespace CoreSystem
 
         public void SetClick(UnityAction<coreButtonEventData> ev)
         {
-            m_OnRightClick.RemoveAllListeners();
+            m_OnClick.RemoveAllListeners();
             m_OnClick.AddListener(ev);
         }
         public void SetRightClick(UnityAction<PointerEventData> ev)

@@ -127,10 +127,13 @@ namespace CoreSystem
                     m_OnEndDrag.Invoke(new coreButtonEventData(selectTarget, drop, eventData));
                 }
 
-                m_dragTarget.GetComponent<RectTransform>().anchoredPosition = Vector2.zero;
+                if (m_retrunPos)
+                {
+                    m_dragTarget.GetComponent<RectTransform>().anchoredPosition = m_startPos;
+                }
                 selectTarget = null;
             }
-            GetComponent<CanvasGroup>().blocksRaycasts = true;
+            m_dragTarget.GetComponent<CanvasGroup>().blocksRaycasts = true;
             if (EventSystem.current != null)
             {
                 EventSystem.current.SetSelectedGameObject(null);
@@ -162,9 +165,9 @@ namespace CoreSystem
                         break;
                 }
                 if (posX < 0) posX = 0;
-                if (posX > 1280) posX = 1280;
+                if (posX > Screen.width) posX = Screen.width;
                 if (posY < 0) posY = 0;
-                if (posY > 720) posY = 720;
+                if (posY > Screen.height) posY = Screen.height;
                 m_dragTarget.transform.position = new Vector2(posX, posY);
 
                 GameObject drop = eventData.pointerCurrentRaycast.gameObject;
