@@ -6,7 +6,7 @@ using UnityEngine.UI;
 using Xunit;
 using Object = UnityEngine.Object;
 
-// J19 damage shown on the party, J20 on the monsters, J23 the debug window; the face, death and targeting rules
+// damage shown on the party and on the monsters, the debug window; the face, death and targeting rules
 public class BattleDisplayTests
 {
 	static userDataSet Ud { get { return gameDatas.Instance.userData; } }

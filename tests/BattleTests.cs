@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// J17 fight a battle, J18 the monster party, J21 the limit gauge
+// fight a battle, the monster party, the limit gauge
 public class BattleTests
 {
 	static userDataSet Ud { get { return gameDatas.Instance.userData; } }

@@ -6,7 +6,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// J22 the battle result screen; the rank and EXP/level rules it shows
+// the battle result screen; the rank and EXP/level rules it shows
 public class ResultTests
 {
 	static userDataSet Ud { get { return gameDatas.Instance.userData; } }
