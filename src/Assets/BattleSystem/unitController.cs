@@ -109,7 +109,7 @@ namespace BattleSystem {
         //=================================================================
         public void onIdle() {
 
-            ((SpriteRenderer)gameObject.GetComponent<SpriteRenderer>()).enabled = true;
+            gameObject.GetComponent<SpriteRenderer>().enabled = true;
 
             iTween.ScaleTo(gameObject, iTween.Hash(
                 "x", 1.01f,
@@ -203,7 +203,7 @@ namespace BattleSystem {
 
                 panels[i].transform.position = new Vector3(ad, vec.y + 0.6f + h * 0.3f + mobParam, vec.z);
                 panels[i].GetComponent<PanelBillboard>().SetPlate(buffs.data[i]);
-                ((SpriteRenderer)panels[i].GetComponent<SpriteRenderer>()).sortingOrder = 1;
+                panels[i].GetComponent<SpriteRenderer>().sortingOrder = 1;
 
                 iTween.MoveFrom(panels[i], iTween.Hash("y", 0.5f, "time", 0.5f, "easeType", iTween.EaseType.easeOutBack));
                 iTween.ScaleFrom(panels[i], iTween.Hash("x", 0f, "time", 0.5f, "easeType", iTween.EaseType.easeOutBack));
@@ -575,8 +575,8 @@ namespace BattleSystem {
                 afs[i] = Instantiate(mcls);
 
                 afs[i].GetComponent<SpriteRenderer>().sprite = gameObject.GetComponent<SpriteRenderer>().sprite;
-                ((SpriteRenderer)afs[i].GetComponent<SpriteRenderer>()).sortingOrder = ((SpriteRenderer)gameObject.GetComponent<SpriteRenderer>()).sortingOrder + 1;
-                ((SpriteRenderer)afs[i].GetComponent<SpriteRenderer>()).enabled = true;
+                afs[i].GetComponent<SpriteRenderer>().sortingOrder = gameObject.GetComponent<SpriteRenderer>().sortingOrder + 1;
+                afs[i].GetComponent<SpriteRenderer>().enabled = true;
 
                 afs[i].GetComponent<Renderer>().material.color = new Color(1, 1, 1, 0.8f);
                 afs[i].transform.position = vec;

@@ -166,10 +166,10 @@ namespace BattleSystem
 			    // uv情報を設定
 			    int charIndex = int.Parse(str.Substring(i, 1));
 
-			    uv[i * 4] = new Vector2(0 + 1.0f / uvLine * ((int)charIndex % uvLine), 1 - 1.0f / uvRow * Mathf.Floor(charIndex / uvRow));
-			    uv[i * 4 + 1] = new Vector2(0 + 1.0f / uvLine * ((int)charIndex % uvLine), 1 - 1.0f / uvRow * (Mathf.Floor(charIndex / uvRow) + 1));
-			    uv[i * 4 + 2] = new Vector2(0 + 1.0f / uvLine * ((int)charIndex % uvLine + 1), 1 - 1.0f / uvRow * Mathf.Floor(charIndex / uvRow));
-			    uv[i * 4 + 3] = new Vector2(0 + 1.0f / uvLine * ((int)charIndex % uvLine + 1), 1 - 1.0f / uvRow * (Mathf.Floor(charIndex / uvRow) + 1));
+			    uv[i * 4] = new Vector2(0 + 1.0f / uvLine * (charIndex % uvLine), 1 - 1.0f / uvRow * Mathf.Floor(charIndex / uvRow));
+			    uv[i * 4 + 1] = new Vector2(0 + 1.0f / uvLine * (charIndex % uvLine), 1 - 1.0f / uvRow * (Mathf.Floor(charIndex / uvRow) + 1));
+			    uv[i * 4 + 2] = new Vector2(0 + 1.0f / uvLine * (charIndex % uvLine + 1), 1 - 1.0f / uvRow * Mathf.Floor(charIndex / uvRow));
+			    uv[i * 4 + 3] = new Vector2(0 + 1.0f / uvLine * (charIndex % uvLine + 1), 1 - 1.0f / uvRow * (Mathf.Floor(charIndex / uvRow) + 1));
 		    }
 	    }
     }

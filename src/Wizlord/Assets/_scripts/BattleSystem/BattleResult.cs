@@ -802,7 +802,7 @@ namespace BattleSystem
 
             private float percent(float now, float next)
             {
-                return ((float)now / next) * 100.0f;
+                return (now / next) * 100.0f;
             }
 
             public void viewGetExp(int gets, CharaDataSet ch)
@@ -882,7 +882,7 @@ namespace BattleSystem
 
         void resultCulc()
         {
-            MobController mc = ((MobController)mobCon).GetComponent<MobController>();
+            MobController mc = mobCon.GetComponent<MobController>();
             target = mc.monsterParty.targetRound;
             startMob = mm.resultData.spawnMobs;
             maxHP = mm.resultData.maxHPMobs;
