@@ -163,11 +163,11 @@ public class LimitGauge : MonoBehaviour {
     //ターンテキスト表示用
     private string turn2time()
     {
-        int second;
-        int default1 = turn * 5;
-        second = default1 / 60;
-        default1 = default1 % 60;
-        return string.Format("{0:D2}:{1:D2}", second, default1);
+        int hour;
+        int minute = turn * 5;
+        hour = minute / 60;
+        minute = minute % 60;
+        return string.Format("{0:D2}:{1:D2}", hour, minute);
     }
 
     /** 昼→夜切り替え

@@ -424,17 +424,17 @@ namespace BattleSystem
                                     Debug.Log("・異常支援内容[" + buff.data[b].id + "]：pow=" + buff.data[b].power + " / rem:" + buff.data[b].remain);
                                 }
                                 bool critical = false;
-                                bool revived = false;
+                                bool resisted = false;
                                 bool blocked = false;
                                 if ((hit & 8) != 0) critical = true;
-                                if ((hit & 32) != 0) revived = true;
+                                if ((hit & 32) != 0) resisted = true;
                                 if ((hit & 64) != 0) blocked = true;
                                 // 攻撃
                                 if ((hit & 1) != 0) {
-                                    Z[zone].transform.Find(string.Format("P{0:D2}", m)).GetComponent<MemberController>().onDamage(hit, hpDm, true, critical, revived, blocked, ++cnt);
+                                    Z[zone].transform.Find(string.Format("P{0:D2}", m)).GetComponent<MemberController>().onDamage(hit, hpDm, true, critical, resisted, blocked, ++cnt);
                                 }
                                 if ((hit & 2) != 0) {
-                                    Z[zone].transform.Find(string.Format("P{0:D2}", m)).GetComponent<MemberController>().onDamage(hit, mpDm, false, critical, revived, blocked, ++cnt);
+                                    Z[zone].transform.Find(string.Format("P{0:D2}", m)).GetComponent<MemberController>().onDamage(hit, mpDm, false, critical, resisted, blocked, ++cnt);
                                 }
                                 // 異常値
                                 if ((hit & 4) != 0) {
@@ -582,17 +582,17 @@ namespace BattleSystem
                                         Debug.Log("・異常支援内容[" + buff.data[b].id + "]：pow=" + buff.data[b].power + " / rem:" + buff.data[b].remain);
                                     }
                                     bool critical = false;
-                                    bool revived = false;
+                                    bool resisted = false;
                                     bool blocked = false;
                                     if ((hit & 8) != 0) critical = true;
-                                    if ((hit & 32) != 0) revived = true;
+                                    if ((hit & 32) != 0) resisted = true;
                                     if ((hit & 64) != 0) blocked = true;
                                     // 攻撃
                                     if ((hit & 1) != 0) {
-                                        Z[zone].transform.Find(string.Format("P{0:D2}", m)).GetComponent<MemberController>().onDamage(hit, hpDm, true, critical, revived,blocked, ++cnt);
+                                        Z[zone].transform.Find(string.Format("P{0:D2}", m)).GetComponent<MemberController>().onDamage(hit, hpDm, true, critical, resisted,blocked, ++cnt);
                                     }
                                     if ((hit & 2) != 0) {
-                                        Z[zone].transform.Find(string.Format("P{0:D2}", m)).GetComponent<MemberController>().onDamage(hit, mpDm, false, critical, revived, blocked, ++cnt);
+                                        Z[zone].transform.Find(string.Format("P{0:D2}", m)).GetComponent<MemberController>().onDamage(hit, mpDm, false, critical, resisted, blocked, ++cnt);
                                     }
                                     // 異常値
                                     if ((hit & 4) != 0) {
