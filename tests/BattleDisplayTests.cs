@@ -179,12 +179,12 @@ public class BattleDisplayTests
 		Assert.Equal(new[] { -10, 0, 0, 0, 0, 0 }, Press(dw, dw.enemyDamageOne));
 		// the delayed display: one goblin after the other, ending on a click (which shows the window again)
 		var gob = Bc.monsterParty.member[0].monsterData;
-		int a = gob[0].status.hp.now, b = gob[1].status.hp.now;
+		int hp0 = gob[0].status.hp.now, hp1 = gob[1].status.hp.now;
 		Bc.endDispFlg = false;
 		dw.enemyDamageGroupDelay();
-		Assert.True(Host.RunUntil(() => gob[0].status.hp.now == a - 10, 100));
-		Assert.Equal(b, gob[1].status.hp.now);
-		Assert.True(Host.RunUntil(() => gob[1].status.hp.now == b - 10, 20));
+		Assert.True(Host.RunUntil(() => gob[0].status.hp.now == hp0 - 10, 100));
+		Assert.Equal(hp1, gob[1].status.hp.now);
+		Assert.True(Host.RunUntil(() => gob[1].status.hp.now == hp1 - 10, 20));
 		Assert.False(Ended(300));
 		Host.MouseDown(0);
 		Assert.True(Ended(100));

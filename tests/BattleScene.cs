@@ -116,18 +116,18 @@ static class BattleScene
 				var bar = World.Child(bars.gameObject, "bar" + m);
 				bar.AddComponent<Slider>();
 				bars.HpBars.Add(bar);
-				var mp = World.Child(gi, string.Format("M{0:D2}Panel", m));
-				World.Child(mp, "dent").AddComponent<Text>();
-				World.Child(mp, "bars").AddComponent<Image>();
-				World.Child(mp, "bars/HP").AddComponent<Slider>();
-				World.Child(mp, "bars/MP").AddComponent<Slider>();
+				var panel = World.Child(gi, string.Format("M{0:D2}Panel", m));
+				World.Child(panel, "dent").AddComponent<Text>();
+				World.Child(panel, "bars").AddComponent<Image>();
+				World.Child(panel, "bars/HP").AddComponent<Slider>();
+				World.Child(panel, "bars/MP").AddComponent<Slider>();
 				foreach (var n in new[] { "HP", "MP", "POW", "DEF", "AGI", "TEC", "MAG", "SHE" }) {
-					World.Child(mp, "Fall/" + n).AddComponent<Image>();
-					World.Child(mp, "Rise/" + n).AddComponent<Image>();
+					World.Child(panel, "Fall/" + n).AddComponent<Image>();
+					World.Child(panel, "Rise/" + n).AddComponent<Image>();
 				}
 				for (int k = 0; k < 12; k++) {
-					World.Child(mp, string.Format("Debuff/buff{0:D2}", k)).AddComponent<Image>();
-					World.Child(mp, string.Format("Buff/buff{0:D2}", k)).AddComponent<Image>();
+					World.Child(panel, string.Format("Debuff/buff{0:D2}", k)).AddComponent<Image>();
+					World.Child(panel, string.Format("Buff/buff{0:D2}", k)).AddComponent<Image>();
 				}
 			}
 			var gs = grp.AddComponent<GroupSelecter>();
