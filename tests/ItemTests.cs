@@ -6,7 +6,7 @@ using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
-// J26 bag and storage, J27 loot box, J29 shop; equip refusal codes
+// bag and storage, loot box, shop; equip refusal codes
 public class ItemTests
 {
 	static userDataSet User { get { return gameDatas.Instance.userData; } }

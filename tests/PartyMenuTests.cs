@@ -5,7 +5,7 @@ using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
-// J24 party and status, J25 party selector, J30 side menu, J31 enchant panel and item panel toggle; character status rules
+// party and status, party selector, side menu, enchant panel and item panel toggle; character status rules
 public class PartyMenuTests
 {
 	static userDataSet User { get { return gameDatas.Instance.userData; } }

@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using Xunit;
 
-// J28 skill editing: the skills of the member on the status panel, their level, cost and the member's skill points
+// skill editing: the skills of the member on the status panel, their level, cost and the member's skill points
 public class SkillEditTests
 {
 	[Fact]
