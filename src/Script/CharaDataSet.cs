@@ -254,8 +254,8 @@ public class CharaDataSet
 		this.FinalStatus ();
 		statLv.status		= new AbilityData ( status );
 		statLv.sp			= new SoulPoint   ( this.sp );
-		statLv.level		= ( int ) this.CheckLevel ( gamedatas.userData.GameData.difficulty );
-		statLv.nextLevel	= ( int ) this.CheckNextLevel ( gamedatas.userData.GameData.difficulty );
+		statLv.level		= this.CheckLevel ( gamedatas.userData.GameData.difficulty );
+		statLv.nextLevel	= this.CheckNextLevel ( gamedatas.userData.GameData.difficulty );
 		statLv.exp = this.exp;
 		return ( statLv );
 	}
@@ -359,7 +359,7 @@ public class CharaDataSet
 	// BU012(バリア)	最大HPの割合のシールド
 	public void SetWall ( BuffData bd )
 	{
-		this.buff.SetBuff ( "BU012", (int)((double)this.HPmax * bd.remain / 100d), (int)((double)this.HPmax * bd.remain / 100d) );
+		this.buff.SetBuff ( "BU012", (int)(this.HPmax * bd.remain / 100d), (int)(this.HPmax * bd.remain / 100d) );
 	}
 
 	public bool SubHP ( int dam ) // HPを減少させる。減らしたHPが0以下ならtrue

@@ -130,7 +130,7 @@ public class ItemDataSet
 	//===========================================
 	public float GetMstoneEffect ( int msid )
 	{
-		return ( (float)this.sockets.mStone.FindAll ( a => a.id == msid ).Count );
+		return ( this.sockets.mStone.FindAll ( a => a.id == msid ).Count );
 	}
 	//	付与効果の数による効果
 	public int CalMStonePower ( int msid, int cnt )

@@ -153,7 +153,7 @@ public class SkillEditControl :ComponentsControlBase,IDrawUpdateHandler,IPointer
 		subSp = 0;
 
 		addLevel = selectSkill.level;
-		maxLevel = (int)selectSkill.maxLevel;
+		maxLevel = selectSkill.maxLevel;
 
 		OnDrawUpdate ();
 		
@@ -295,7 +295,7 @@ public class SkillEditControl :ComponentsControlBase,IDrawUpdateHandler,IPointer
 			selectSkillTemp = CloneObj.CloneObject(selectSkill);
 			
 			addLevel = selectSkill.level;
-			maxLevel = (int)selectSkill.maxLevel;
+			maxLevel = selectSkill.maxLevel;
 			
 			ShowStatus (selectSkillTemp);
 		}

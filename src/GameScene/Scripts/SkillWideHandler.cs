@@ -78,7 +78,7 @@ public class SkillWideHandler : ComponentsControlBase {
 			MpText.Set(skillData.useMP);
 			CostText.Set(skillData.CheckLevelUpUsePoint ());
 			RtText.Set(skillData.recastBasic);
-			LevelText.Set((int)skillData.level);
+			LevelText.Set(skillData.level);
 
 	}
 	

@@ -103,7 +103,7 @@ public class shopControl : MonoBehaviour {
 		if ( d != null ) {
 			itemInfoView infoView = itemInfo.GetComponent<itemInfoView> ();
 			infoView.DataDraw (d);
-			itemInfo.transform.position = (Vector2)new Vector2(0,200);
+			itemInfo.transform.position = new Vector2(0,200);
 			itemInfo.SetActive (true);
 		}
 	}
