@@ -502,8 +502,8 @@ public class midStatusControl : ComponentsControlBase,IDrawUpdateHandler
         GameObject dropGameObject = coreDrugExpander.GetDropGameObject(targets, ev);
         if (dropGameObject != null && enableItemExchange)
         {
-            itemCView itemData = ev.selectTarget.GetComponent<itemCView>();
-            ItemDataSet swapItemData = itemData.itemData;
+            itemCView itemView = ev.selectTarget.GetComponent<itemCView>();
+            ItemDataSet swapItemData = itemView.itemData;
             if (swapItemData != null)
             {
                 if (ev.selectTarget.name == "equp0" && ev.selectTargetDrop.name == "equp1")

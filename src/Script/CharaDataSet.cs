@@ -370,10 +370,10 @@ public class CharaDataSet
 	}
 	public int CheckPalette( int skid )
 	{
-		 int count = -1;
+		 int idx = -1;
 		 for( int cnt = 0; cnt < 3; cnt++ )
-		{ if( ( count = this.palette[cnt].skills.FindIndex ( delegate(SkillList sk) {return sk.id == skid;} ) ) > -1 ) { break; } }
-		 return ( count );
+		{ if( ( idx = this.palette[cnt].skills.FindIndex ( delegate(SkillList sk) {return sk.id == skid;} ) ) > -1 ) { break; } }
+		 return ( idx );
 	}
 
 	public int CheckImproper ()

@@ -340,12 +340,12 @@ public class ItemPanelHandler : ComponentsControlBase, IDrawUpdateHandler {
 				if(p!=null){
 					var ckb=p.GetComponent<midStatusControl>();
 					var dk=ev.selectTarget.GetComponent<itemCView>();
-					var id=dk.itemData;
-					if(id!=null && ckb.selectChar!=null){
+					var item=dk.itemData;
+					if(item!=null && ckb.selectChar!=null){
 						int eo=int.Parse(ev.selectTargetDrop.name.Replace("equp",string.Empty));
-						print(ckb.selectChar.CheckAddEquip(eo,id));
-						if(ckb.selectChar.CheckAddEquip(eo,id)==0){
-							ckb.selectChar.AddEquipstatus2(eo,id);
+						print(ckb.selectChar.CheckAddEquip(eo,item));
+						if(ckb.selectChar.CheckAddEquip(eo,item)==0){
+							ckb.selectChar.AddEquipstatus2(eo,item);
 						}
 						sceneMemuManager.CallDrawUpdate ();
 					}
