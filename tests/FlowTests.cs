@@ -3,7 +3,7 @@ using RootManagers;
 using UnityEngine;
 using Xunit;
 
-// J1 start and scene flow, J2 game data tables, save files
+// start and scene flow, game data tables, save files
 public class FlowTests
 {
 	static RootManagerSaveSet Save { get { return gameDatas.Instance.rootManagerSave; } }

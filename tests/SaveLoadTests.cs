@@ -6,7 +6,7 @@ using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
-// J3-J6 save/load screen, J7 dialog service, the button wrappers they rest on
+// save/load screen, dialog service, the button wrappers they rest on
 public class SaveLoadTests
 {
 	static readonly string[] SlotTexts = { "m_numberText", "m_nameText", "m_levelText", "m_goldText", "m_playTimeText", "m_dateText" };

@@ -7,7 +7,7 @@ using UnityEngine.UI;
 using UnityStandardAssets.ImageEffects;
 using Xunit;
 
-// J10-J16 the story player, on scenarios written as binaryLoad writes them
+// the story player, on scenarios written as binaryLoad writes them
 public class StoryTests
 {
 	static avgDataControlUser User { get { return gameDatas.Instance.avgDataUser; } }
@@ -155,7 +155,6 @@ public class StoryTests
 
 	static void NoExceptions() { Assert.DoesNotContain(Host.Log, l => l.StartsWith("Exception")); }
 
-	// J10
 	[Fact]
 	public void FirstCutTypesItsTextSetsImagesAndBgmAndIsLogged()
 	{
@@ -207,7 +206,7 @@ public class StoryTests
 		NoExceptions();
 		}
 
-	// J10: an empty image entry, a stage with a character slot missing, a punch for its move time
+	// an empty image entry, a stage with a character slot missing, a punch for its move time
 	[Fact]
 	public void EmptyImageEntriesMissingSlotsAndAPunch()
 	{
@@ -242,7 +241,6 @@ public class StoryTests
 		NoExceptions();
 	}
 
-	// J11
 	[Fact]
 	public void ClickCompletesTypingThenMovesOnByLabelAndFile()
 	{
@@ -276,7 +274,6 @@ public class StoryTests
 		NoExceptions();
 	}
 
-	// J12
 	[Fact]
 	public void ChoiceShowsItsButtonsAndJumpsToThePickedLabel()
 	{
@@ -297,7 +294,6 @@ public class StoryTests
 		NoExceptions();
 	}
 
-	// J13
 	[Fact]
 	public void SkipStopsAtUnreadTextAndChoicesAutoMovesOnAfterItsTime()
 	{
@@ -333,7 +329,6 @@ public class StoryTests
 		NoExceptions();
 	}
 
-	// J14
 	[Fact]
 	public void SpaceHidesTheWindowBacklogShowsLinesAndReplaysVoice()
 	{
@@ -372,7 +367,6 @@ public class StoryTests
 		NoExceptions();
 	}
 
-	// J15
 	[Fact]
 	public void QuickLoadResumesTheSavedCutAndTheEndGoesToTheNextNode()
 	{
@@ -416,7 +410,6 @@ public class StoryTests
 		NoExceptions();
 	}
 
-	// J16
 	[Fact]
 	public void IndexerReadsTheCsvIndexAndCallsTheEventByName()
 	{
