@@ -39,8 +39,7 @@ public class userDataSet {
 		}
 		gameDatas gd = gameDatas.Instance;
 		foreach (var d in gd.getExtData<CharaDataSet>() ?? new List<CharaDataSet>()) {
-			CharaDataSet cd = new CharaDataSet(d);
-			CharaData.Add(cd);
+			CharaData.Add(new CharaDataSet(d));
 		}
 		foreach (var d in gd.getExtData<SkillDataSet>() ?? new List<SkillDataSet>()) {
 			SkillData.Add(new SkillDataSet(d));
