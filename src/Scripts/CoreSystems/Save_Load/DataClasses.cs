@@ -23,12 +23,12 @@ public class NTPositionXZ : NTPositionXZMember
 
 	public float XZ2UnityX()
 	{
-		return (float)(this.x * 3);
+		return this.x * 3;
 	}
 
 	public float XZ2UnityZ()
 	{
-		return (float)(this.z * 3);
+		return this.z * 3;
 	}
 
 	public bool XZSet(int ix, int iz)

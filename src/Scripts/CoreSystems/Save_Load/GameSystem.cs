@@ -247,11 +247,11 @@ public class NTTurnCount
 	{
 		return new double[]
 		{
-			(double)this.totalDay,
-			(double)this.hour,
-			(double)this.minute,
+			this.totalDay,
+			this.hour,
+			this.minute,
 			this.dayFlg ? 1.0 : 2.0,
-			(double)(this.count / 144f)
+			this.count / 144f
 		};
 	}
 
