@@ -4,7 +4,7 @@ using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
-// J33 main menu, J34 panel animations, J35 camera and object movers
+// main menu, panel animations, camera and object movers
 public class MenuPanelTests
 {
 	static RectTransform Rect(string name, float x, float y)

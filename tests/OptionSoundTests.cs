@@ -4,7 +4,7 @@ using UnityEngine.Audio;
 using UnityEngine.UI;
 using Xunit;
 
-// J8 options window, J9 sound manager, the value displays and the dB conversion
+// options window, sound manager, the value displays and the dB conversion
 public class OptionSoundTests
 {
 	static AudioMixer Mixer { get { return Resources.Load<AudioMixer>("coreAudioMixer"); } }
