@@ -7,8 +7,7 @@ public class SplashTests
 {
 	SplashControl MakeSplash(GameObject cam, Image image)
 	{
-		var go = new GameObject("splash");
-		var splash = go.AddComponent<SplashControl>();
+		var splash = new GameObject("splash").AddComponent<SplashControl>();
 		World.Set(splash, "m_Camera", cam.transform);
 		World.Set(splash, "m_Image", image);
 		return splash;

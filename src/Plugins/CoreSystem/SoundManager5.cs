@@ -468,7 +468,7 @@ namespace CoreSystem
 
 			public audioDatas(GameObject ob, string nm, float ms, AudioMixerGroup agrp) {
 				name = nm;
-				Source = ob.AddComponent<AudioSource>() as AudioSource;
+				Source = ob.AddComponent<AudioSource>();
 				Source.outputAudioMixerGroup = agrp;
 				Source.playOnAwake = false;
 				next = false;
