@@ -15,13 +15,13 @@ public class VolumeControl : ComponentsControlBase {
 	[SerializeField] private Slider			m_BgmSlider;
 	[SerializeField] private Slider			m_SystemSlider;
 	[SerializeField] private Slider			m_VoiceSlider;
-	[SerializeField] private Slider[]		m_DVoiceSlider = new Slider[19];
+	[SerializeField] private Slider[]		m_DVoiceSlider = new Slider[m_maxSlider];
 	[SerializeField] private Slider			m_FxSlider;
 
 	[SerializeField] private AudioClip		m_AudioClipSystem;
 	[SerializeField] private AudioClip		m_AudioClipFx;
 	[SerializeField] private AudioClip		m_AudioClipVoice;
-	[SerializeField] private AudioClip[]	m_AudioClip = new AudioClip[19];
+	[SerializeField] private AudioClip[]	m_AudioClip = new AudioClip[m_maxSlider];
 
 	private AudioDataSet m_audioData;
 	//自身の初期化制限
