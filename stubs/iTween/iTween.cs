@@ -47,7 +47,7 @@ public class iTween : MonoBehaviour
 	float m_elapsed;
 	float m_born;
 	bool m_fresh = true;
-	bool m_started;
+	bool m_begun;
 	bool m_stopped;
 	Action<float> m_apply;	// eased position -> values
 
@@ -179,8 +179,8 @@ public class iTween : MonoBehaviour
 		m_elapsed += Time.deltaTime;
 		float local = m_elapsed - m_delay;
 		if (local < -Eps) return;
-		if (!m_started) {
-			m_started = true;
+		if (!m_begun) {
+			m_begun = true;
 			StopOthers();
 			Begin();
 		}
@@ -208,7 +208,7 @@ public class iTween : MonoBehaviour
 	{
 		if (m_kind == "value") return;
 		foreach (iTween t in s_running.ToArray()) {
-			if (t != this && t != null && t.m_started && !t.m_stopped && t.m_kind == m_kind && t.gameObject == gameObject) t.End();
+			if (t != this && t != null && t.m_begun && !t.m_stopped && t.m_kind == m_kind && t.gameObject == gameObject) t.End();
 		}
 	}
 
