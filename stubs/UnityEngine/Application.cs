@@ -18,8 +18,6 @@ namespace UnityEngine
 
 		public static string streamingAssetsPath { get { return s_dataPath + "/StreamingAssets"; } }
 
-		public static string loadedLevelName { get { return Engine.s_scene; } }
-
 		public static void LoadLevel(string name)
 		{
 			Engine.RequestScene(name);
@@ -46,7 +44,6 @@ namespace UnityEngine
 		internal string m_scene;
 		internal int m_frame;
 		internal float m_progress = 0.9f;
-		internal bool m_done;
 
 		internal AsyncOperation()
 		{
@@ -66,7 +63,6 @@ namespace UnityEngine
 
 	public enum KeyCode
 	{
-		None = 0,
 		Return = 13,
 		Escape = 27,
 		Space = 32,

@@ -282,7 +282,6 @@ namespace UnityEngine
 				if (!op.allowSceneActivation || op.m_frame >= s_frame) continue;
 				s_loads.Remove(op);
 				op.m_progress = 1f;
-				op.m_done = true;
 				LoadSceneNow(op.m_scene);
 			}
 		}

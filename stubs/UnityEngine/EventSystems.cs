@@ -22,10 +22,6 @@ namespace UnityEngine.EventSystems
 		{
 		}
 
-		protected virtual void OnDestroy()
-		{
-		}
-
 		public virtual bool IsActive()
 		{
 			return isActiveAndEnabled;
@@ -98,7 +94,6 @@ namespace UnityEngine.EventSystems
 		{
 			Left = 0,
 			Right = 1,
-			Middle = 2,
 		}
 
 		public PointerEventData(EventSystem eventSystem) : base(eventSystem)

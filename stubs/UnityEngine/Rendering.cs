@@ -11,7 +11,6 @@ namespace UnityEngine
 
 	public enum FilterMode
 	{
-		Point = 0,
 		Bilinear = 1,
 		Trilinear = 2,
 	}
@@ -242,8 +241,6 @@ namespace UnityEngine
 	public enum RenderMode
 	{
 		ScreenSpaceOverlay = 0,
-		ScreenSpaceCamera = 1,
-		WorldSpace = 2,
 	}
 
 	public sealed class Canvas : Behaviour
