@@ -64,7 +64,7 @@ namespace DG.Tweening
 			case Ease.InBounce: return 1f - BounceOut(1 - t);
 			case Ease.OutBounce: return BounceOut(t);
 			case Ease.InOutBounce:
-				return (float)(t < 0.5 ? (1 - BounceOut(1 - 2 * t)) / 2 : (1 + BounceOut(2 * t - 1)) / 2);
+				return t < 0.5 ? (1 - BounceOut(1 - 2 * t)) / 2 : (1 + BounceOut(2 * t - 1)) / 2;
 			}
 			return time;
 		}

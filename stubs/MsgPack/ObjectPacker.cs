@@ -124,8 +124,7 @@ namespace MsgPack
 			foreach (PropertyInfo p in typeof(T).GetProperties(BindingFlags.Instance | BindingFlags.Public)) {
 				if (Skip(p.PropertyType) || d.ContainsKey(p.Name) || p.GetIndexParameters().Length > 0) continue;
 				if (p.GetGetMethod() == null || p.GetSetMethod(true) == null) continue;
-				PropertyInfo pp = p;
-				d[p.Name] = new Member { Name = p.Name, Type = p.PropertyType, Get = o => pp.GetValue(o), Set = (o, v) => pp.SetValue(o, v) };
+				d[p.Name] = new Member { Name = p.Name, Type = p.PropertyType, Get = o => p.GetValue(o), Set = (o, v) => p.SetValue(o, v) };
 			}
 			return d;
 		}
