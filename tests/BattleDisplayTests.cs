@@ -32,14 +32,6 @@ public class BattleDisplayTests
 		return GameObject.Find(path).GetComponent<T>();
 	}
 
-	static bool Fight(Func<bool> until, int frames)
-	{
-		return Host.RunUntil(() => {
-			if (Bc.cmdInputPlayerSwitch == 2) BattleScene.Command();
-			return until();
-		}, frames);
-	}
-
 	static bool Ended(int frames)
 	{
 		return Host.RunUntil(() => Bc.endDispFlg, frames);
@@ -60,7 +52,7 @@ public class BattleDisplayTests
 		var cards = Enumerable.Range(0, 4).Select(p => Find<unitBlockControl>("unit" + p)).ToArray();
 		// the breath's shot over the whole screen first, then every member hit at once
 		int gauge = 0, taken = 0;
-		Assert.True(Fight(() => {
+		Assert.True(BattleScene.Fight(() => {
 			if (Bc.battleProc == 40) {
 				gauge = Bc.monsterParty.limitBreak.limitGauge;
 				taken = Mm.resultData.totalDamage;
@@ -105,7 +97,7 @@ public class BattleDisplayTests
 		var units = new[] { GameObject.Find("G0/M00"), GameObject.Find("G0/M01") };
 		var slimes = Bc.monsterParty.member[0].monsterData.ToList();
 		// the party's first attack: the attacker's panel with the skill, the boosted attack's cut-in, then the hits
-		Assert.True(Fight(() => Bc.cmdInputNow != null && Bc.cmdInputNow.GetAttack() == 0, 1000));
+		Assert.True(BattleScene.Fight(() => Bc.cmdInputNow != null && Bc.cmdInputNow.GetAttack() == 0, 1000));
 		int attacker = Bc.cmdInputNow.attackNo;
 		var hp = slimes.Select(s => s.status.hp.now).ToArray();
 		Assert.True(Host.RunUntil(() => face.inPanel && face.text.text == Bc.attSkill.name, 20));
@@ -118,7 +110,7 @@ public class BattleDisplayTests
 			Assert.Equal(Math.Max(hp[m] - hit.damage[m], 0), slimes[m].status.hp.now);
 		// to the end: each slime greyed, gone from the party and logged
 		bool greyed = false;
-		Assert.True(Fight(() => {
+		Assert.True(BattleScene.Fight(() => {
 			greyed |= units[0].GetComponent<Renderer>().material == units[0].GetComponent<unitController>().grayScale;
 			return Bc.battleProc == 900;
 		}, 3000));

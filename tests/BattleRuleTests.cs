@@ -280,10 +280,7 @@ public class BattleRuleTests
 		Assert.Equal(mp.member[0].monsterData[1].status.mp.now - 5, mp.member[0].GetBattleMP(1));
 
 		// round 2: a hurt goblin heals itself
-		Assert.True(Host.RunUntil(() => {
-			if (bc.cmdInputPlayerSwitch == 2) BattleScene.Command();
-			return Ud.GameData.battleInfo.battleRound == 2;
-		}, 2000));
+		Assert.True(BattleScene.Fight(() => Ud.GameData.battleInfo.battleRound == 2, 2000));
 		mp.member[0].monsterData[0].status.hp.now = 1;
 		Host.RunUntil(() => bc.cmdInputMonsteSwitch == 3, 200);
 		Assert.Equal("6:11:0:0", cim[0].category.id + ":" + cim[0].pattern + ":" + cim[0].targetNo + ":" + cim[0].indexNo[1]);
@@ -330,10 +327,7 @@ public class BattleRuleTests
 			slime.basic.agi = 5000;
 			slime.buff.SetBuff("BU014", 1, 5);
 			if (otherFirst) bc.monsterParty.member[0].monsterData[1].basic.agi = 6000;
-			Assert.True(Host.RunUntil(() => {
-				if (bc.cmdInputPlayerSwitch == 2) BattleScene.Command();
-				return Ud.GameData.battleInfo.battleRound == 2;
-			}, 2000));
+			Assert.True(BattleScene.Fight(() => Ud.GameData.battleInfo.battleRound == 2, 2000));
 			Assert.Equal(2, bc.initiative.dat.Count(d => d.side == 1 && d.no == 0 && d.gno == 0));
 			Assert.DoesNotContain(Host.Log, l => l.StartsWith("Exception"));
 		}
@@ -348,10 +342,7 @@ public class BattleRuleTests
 		Ud.PlayerPartyData.SetMember(0, -1);
 		BattleScene.Build(1);
 		var bc = BattleScene.Bc;
-		Assert.True(Host.RunUntil(() => {
-			if (bc.cmdInputPlayerSwitch == 2) BattleScene.Command();
-			return Ud.GameData.battleInfo.battleRound == 2;
-		}, 2000));
+		Assert.True(BattleScene.Fight(() => Ud.GameData.battleInfo.battleRound == 2, 2000));
 		Assert.DoesNotContain(Host.Log, l => l.StartsWith("Exception"));
 		Assert.All(bc.monsterParty.member[0].monsterData, m => Assert.Equal(50, m.buff.CheckBuff("BU019")));
 	}

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using BattleSystem;
 using UnityEngine;
@@ -204,5 +205,14 @@ static class BattleScene
 			else
 				Mm.onMember(p);
 		}
+	}
+
+	// frames until `until` holds, the player's turns given by Command
+	public static bool Fight(Func<bool> until, int frames)
+	{
+		return Host.RunUntil(() => {
+			if (Bc.cmdInputPlayerSwitch == 2) Command();
+			return until();
+		}, frames);
 	}
 }

@@ -12,10 +12,7 @@ public class BattleTests
 	// frames until the battle ends, the player's turns given by BattleScene.Command
 	public static bool Fight(int maxFrames)
 	{
-		return Host.RunUntil(() => {
-			if (BattleScene.Bc.cmdInputPlayerSwitch == 2) BattleScene.Command();
-			return BattleScene.Bc.battleProc == 900;
-		}, maxFrames);
+		return BattleScene.Fight(() => BattleScene.Bc.battleProc == 900, maxFrames);
 	}
 
 	[Fact]
